@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace galmeTec
+{
+    public partial class App : Application
+    {
+    }
+}
