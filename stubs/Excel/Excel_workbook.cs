@@ -1,0 +1,12 @@
+// Stand-in declaration of the Excel interop types (not the real interop assembly): Workbook.
+using System.Runtime.InteropServices;
+
+namespace Microsoft.Office.Interop.Excel
+{
+	[ComImport]
+	[Guid("000208da-0000-0000-c000-000000000046")]
+	[TypeIdentifier]
+	public interface Workbook : _Workbook
+	{
+	}
+}
