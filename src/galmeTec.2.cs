@@ -1,8 +1,6 @@
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.DataVisualization.Charting;
-using LogicNP.CryptoLicensing;
 
 namespace galmeTec
 {

@@ -7,8 +7,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Media;
-using GalmeTec;
-using stdf;
 #endregion
 namespace galmeTec
 {
