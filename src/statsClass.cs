@@ -173,6 +173,54 @@ namespace galmeTec
 
         }
 
+        // stats of the given tests under a limit set (0 original, 1 final test, 2 QC, 3 the limits in use),
+        // and how many parts fail any of them
+        public List<stats> get_stats(List<headerData> tests, int limits_sel, out int partsFailed)
+        {
+            List<stats> stat_data = new List<stats>();
+            HashSet<uint> failed = new HashSet<uint>();
+
+            foreach (headerData hd in tests)
+            {
+                double llim = hd.llim;
+                double ulim = hd.ulim;
+                if (limits_sel == 1)
+                {
+                    llim = hd.ftLow;
+                    ulim = hd.ftHi;
+                }
+                else if (limits_sel == 2)
+                {
+                    llim = hd.qcLow;
+                    ulim = hd.qcHi;
+                }
+                else if (limits_sel == 3)
+                {
+                    llim = hd.vrLo;
+                    ulim = hd.vrHi;
+                }
+
+                stats s = get_stats(llim, ulim, hd);
+                s.tNum = hd.tnum;
+                s.tName = hd.tName;
+                s.units = hd.units;
+                s.llim = llim;
+                s.ulim = ulim;
+                stat_data.Add(s);
+
+                foreach (testData3 td3 in hd.testdata)
+                {
+                    if (td3.value < llim || td3.value > ulim)
+                    {
+                        failed.Add(td3.index);
+                    }
+                }
+            }
+
+            partsFailed = failed.Count;
+            return stat_data;
+        }
+
         public stats get_stats(List<testData3> td3)
         {
             stats s = new stats();
