@@ -812,6 +812,16 @@ namespace galmeTec
             textBlock1.Text = tbd.ShowMe();
         }
 
+        // the values of chartType
+        enum viewType
+        {
+            line = 1,
+            histogram,
+            scatter,
+            XvY,
+            delta
+        }
+
         private void TB_chartHisto_Click(object sender, RoutedEventArgs e)
         {
             if (chartType == (int)viewType.XvY)

@@ -653,6 +653,11 @@ namespace galmeTec
 
         }
 
+        private void MenuItem_About_clicked(object sender, RoutedEventArgs e)
+        {
+            Xceed.Wpf.Toolkit.MessageBox.Show("GalmeTec\nVersion " + Assembly.GetExecutingAssembly().GetName().Version, "About GalmeTec");
+        }
+
 
     }
 }

@@ -808,6 +808,143 @@ namespace galmeTec
             this.Cursor = Cursors.Arrow;
         }
 
+        // redraws the chart (or the wafer map) for the selected tests of the selected data sets
+        private void testSelDataGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            headerData hdata = testSelDataGrid.SelectedItem as headerData;
+
+            if (waferMapMode)
+            {
+                if (wm == null || listBox1.SelectedItems.Count < 1)
+                {
+                    return;
+                }
+                if (waferMapIndex != logFileIndex)
+                {
+                    waferMapCanvas.Children.Clear();
+                    wm.initMap((logData)listBox1.SelectedItem);
+                    waferMapIndex = logFileIndex;
+                }
+                if (wMapDisplayState == 2 && hdata != null)
+                {
+                    waferMapTitle.Text = hdata.tName;
+                    wm.drawMap(waferMapCanvas, hdata.testdata, waferLegendValue_stackPanel, waferLegendColor_stackPanel);
+                }
+                else
+                {
+                    wm.drawMap(waferMapCanvas, waferLegendValue_stackPanel, waferLegendColor_stackPanel, wMapDisplayState);
+                }
+                return;
+            }
+
+            // not docked: the selected tests go to a chart window, a new one each time if chart2NewWindow is set
+            if (!chartDock)
+            {
+                if (hdata != null)
+                {
+                    if (chart2NewWindow || PresentationSource.FromVisual(chw) == null)
+                    {
+                        chw = new chartWindow();
+                        chw.Show();
+                    }
+                    chw.updateChart(testSelDataGrid.SelectedItems.OfType<headerData>().ToList());
+                }
+                return;
+            }
+
+            // remove any selection rectangle on the main chart
+            Canvas selectCanvas = (Canvas)chart1.Template.FindName("ChartSelectCanvas", chart1);
+            if (selectCanvas == null)
+            {
+                return;
+            }
+            selectCanvas.Children.Clear();
+
+            this.Cursor = Cursors.Wait;
+            lx.Minimum = null;
+            lx.Maximum = null;
+            ly.Minimum = null;
+            ly.Maximum = null;
+
+            // zoom to limits: the value axis spans the test limits (one test), else auto scale
+            if (zoomToLimits && hdata != null && testSelDataGrid.SelectedItems.Count < 2 && (chartType == 1 || chartType == 3))
+            {
+                updateChartSel(chart1, true, double.NaN, double.NaN, hdata.ftLow, hdata.ftHi);
+            }
+            else if (zoomToLimits && hdata != null && testSelDataGrid.SelectedItems.Count < 2 && chartType == 2)
+            {
+                updateChartSel(chart1, true, hdata.ftLow, hdata.ftHi, double.NaN, double.NaN);
+            }
+            else
+            {
+                updateChartSel(chart1, true, double.NaN, double.NaN, double.NaN, double.NaN);
+            }
+
+            // the limit markers once the chart has its new axes
+            Dispatcher.BeginInvoke(new Action(() => chart1_SizeChanged(this, null)), DispatcherPriority.Loaded);
+            this.Cursor = Cursors.Arrow;
+        }
+
+        // redraws the red test-limit markers over the plot area
+        private void chart1_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            Canvas c = (Canvas)chart1.Template.FindName("ChartSelectCanvas", chart1);
+            Grid g = (Grid)chart1.Template.FindName("ChartSelectGridContainer", chart1);
+            headerData h = testSelDataGrid.SelectedItem as headerData;
+
+            if (c == null || g == null || h == null || showLimitsMarkersCB.IsChecked != true || chart1.Series.Count < 1 || waferMapMode)
+            {
+                return;
+            }
+            c.Children.Clear();
+            c.Visibility = Visibility.Visible;
+            if (h.ftHi - h.ftLow <= 0)
+            {
+                return;
+            }
+
+            foreach (double lim in new double[] { h.ftLow, h.ftHi })
+            {
+                System.Windows.Shapes.Line l = new System.Windows.Shapes.Line();
+                l.Stroke = Brushes.Crimson;
+                l.StrokeThickness = 2.0;
+
+                if (chartType == 1 || chartType == 3)
+                {
+                    // horizontal line; plot area coordinates count up from the bottom
+                    double top = ((IAxis)ly).GetPlotAreaCoordinate(ly.ActualMaximum).Value;
+                    double y = ((IAxis)ly).GetPlotAreaCoordinate(lim).Value;
+                    if (y < 0 || y > top)
+                    {
+                        continue;
+                    }
+                    l.X1 = 0;
+                    l.X2 = g.ActualWidth;
+                    l.Y1 = top - y;
+                    l.Y2 = top - y;
+                }
+                else if (chartType == 2)
+                {
+                    // vertical line
+                    double right = ((IAxis)lx).GetPlotAreaCoordinate(lx.ActualMaximum).Value;
+                    double x = ((IAxis)lx).GetPlotAreaCoordinate(lim).Value;
+                    if (x < 0 || x > right)
+                    {
+                        continue;
+                    }
+                    l.X1 = x;
+                    l.X2 = x;
+                    l.Y1 = 0;
+                    l.Y2 = g.ActualHeight;
+                }
+                else
+                {
+                    return;
+                }
+                c.Children.Add(l);
+            }
+        }
+
         private void CheckBox_Checked(object sender, RoutedEventArgs e)
         {
 

@@ -83,6 +83,31 @@ namespace galmeTec {
             maxDataPoints = Convert.ToInt32(maxDataPointsUD.Value);
         }
 
+        private void showDataCB_Checked(object sender, RoutedEventArgs e) {
+            testSelDataGrid_SelectionChanged(sender, null);
+        }
+
+        private void showDataCB_Unchecked(object sender, RoutedEventArgs e) {
+            tdatChart.Clear();
+            dataGrid3.ItemsSource = null;
+        }
+
+        private void showLimitsMarkersCB_Checked(object sender, RoutedEventArgs e) {
+            chart1_SizeChanged(sender, null);
+        }
+
+        private void showLimitsMarkersCB_Unchecked(object sender, RoutedEventArgs e) {
+            Canvas c = (Canvas)chart1.Template.FindName("ChartSelectCanvas", chart1);
+            if(c != null)
+                c.Children.Clear();
+        }
+
+        // takes the options of the panel and redraws
+        private void Save_Chart_Options_Clicked(object sender, RoutedEventArgs e) {
+            maxDatapointsSet_Click(sender, e);
+            testSelDataGrid_SelectionChanged(sender, null);
+        }
+
         private void TB_chartXvY_Click(object sender, RoutedEventArgs e) {
 
             TB_chartHisto.IsChecked = false;
@@ -400,6 +425,11 @@ namespace galmeTec {
             }
         }
         private void FileLoadPrefs_Click(object sender, RoutedEventArgs e) {
+            loadPrefs(null);
+        }
+
+        // reads a preferences file (asks for one when no name is given); default colours where it has none
+        private void loadPrefs(string filename) {
 
             List<string> cls = new List<string>();
 
@@ -414,9 +444,10 @@ namespace galmeTec {
             loadPref.Filter = "GalmeTec Preferences File (*.vfo)|*.vfo"; // Optional file extensions
             loadPref.FileName = "myprefs.vfo";
 
-            bool? loadresult = loadPref.ShowDialog();
+            bool? loadresult = filename != null || loadPref.ShowDialog() == true;
             if(loadresult == true) {
-                string filename = loadPref.FileName;
+                if(filename == null)
+                    filename = loadPref.FileName;
 
                 try {
                     if(File.Exists(filename)) {
@@ -596,6 +627,7 @@ namespace galmeTec {
                     cls.Add("Lime");
 
                 }
+                sBrush.Clear();
                 for(int k = 0; k < 10; k++) {
                     for(int j = 0; j < 10; j++) {
                         Color c = (Color)ColorConverter.ConvertFromString(cls[j]);

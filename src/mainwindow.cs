@@ -13,6 +13,7 @@ using System.ComponentModel;
 using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Threading;
+using System.Windows.Documents;
 
 namespace galmeTec
 {
@@ -184,6 +185,8 @@ namespace galmeTec
         {
 
         }
+
+        public delegate void UpdateLogFilesDelegate();
 
         public void UpdateLogFiles()
         {
@@ -1115,6 +1118,16 @@ namespace galmeTec
 
         }
 
+        // one line to the debug log, when it is on
+        private void dlog(string s)
+        {
+            if (debugLog && srd != null)
+            {
+                srd.WriteLine(s);
+                srd.Flush();
+            }
+        }
+
         private void Image_ImageFailed_6(object sender, ExceptionRoutedEventArgs e)
         {
         }
@@ -1200,6 +1213,57 @@ namespace galmeTec
             }
 
 
+        }
+
+        // limit tab: the tests of the selected data set
+        private void tabVirtualRetest_GotFocus(object sender, RoutedEventArgs e)
+        {
+            if (listBox1.SelectedItem != null)
+            {
+                limitView = (ListCollectionView)CollectionViewSource.GetDefaultView(((logData)listBox1.SelectedItem).headers);
+                limitTestDG.ItemsSource = limitView;
+            }
+        }
+
+        private void limitTestDG_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            LimitsCalc_Click(sender, null);
+        }
+
+        // count, fails and % fails of the chosen tests under the chosen limit set, and the parts that fail
+        private void LimitsCalc_Click(object sender, RoutedEventArgs e)
+        {
+            logData ld = (logData)listBox1.SelectedItem;
+            if (ld == null || limitTestDG.SelectedItems.Count < 1)
+            {
+                return;
+            }
+            int limits_sel = 0;
+            if (limit_useVPD_RB.IsChecked == true)
+            {
+                limits_sel = 1;
+            }
+            else if (limit_useVQC_RB.IsChecked == true)
+            {
+                limits_sel = 2;
+            }
+
+            int partsFailed;
+            List<stats> lst = new statsClass().get_stats(limitTestDG.SelectedItems.OfType<headerData>().ToList(), limits_sel, out partsFailed);
+            limitResDG.ItemsSource = lst;
+
+            Paragraph p = new Paragraph();
+            p.Inlines.Add(new Run("Tests : " + lst.Count + "\n"));
+            p.Inlines.Add(new Run("Parts : " + ld.pdata.Count + "\n"));
+            p.Inlines.Add(new Run("Failing parts : " + partsFailed + "\n"));
+            if (ld.pdata.Count > 0)
+            {
+                p.Inlines.Add(new Run("% Fails : " + ((double)partsFailed / ld.pdata.Count * 100).ToString("G4") + "\n"));
+            }
+            FlowDocument fd = new FlowDocument(p);
+            fd.FontFamily = new System.Windows.Media.FontFamily("Garamond");
+            fd.FontSize = 14;
+            flowDocumentReader1.Document = fd;
         }
 
         private void detailedStats(object sender, RoutedEventArgs e)

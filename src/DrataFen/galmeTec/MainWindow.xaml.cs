@@ -904,6 +904,15 @@ namespace galmeTec
             this.Cursor = Cursors.Arrow;
         }
 
+        // with checkBox1 (filter as you type) on, the Apply button is off: filter on each change
+        private void testFilterTB_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (checkBox1.IsChecked == true)
+            {
+                testFilterApplyBTN_Click(sender, null);
+            }
+        }
+
         private void testFilterTB_KeyDown(object sender, KeyEventArgs e)
         {
 
@@ -1019,6 +1028,21 @@ namespace galmeTec
 
                 }
                 this.Cursor = Cursors.Arrow;
+            }
+        }
+
+        // test name and number filter as they are typed
+        private void gageFilterTB_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (gt != null && gageFilterCB.SelectedIndex >= 0 && gageFilterACB.SelectedIndex >= 0)
+            {
+                if (gageFilterCB.Text == "Test Name" || gageFilterCB.Text == "Test #")
+                {
+                    gageView = (ListCollectionView)CollectionViewSource.GetDefaultView(gt);
+                    rrDataGrid.ItemsSource = gageView;
+                    gageView.Filter = filterGage;
+                    gageView.Refresh();
+                }
             }
         }
 

@@ -386,6 +386,15 @@ namespace galmeTec
       }
     }
 
+    private void tabItem3_GotFocus(object sender, RoutedEventArgs e)
+    {
+      if (rrNeedsRefreshed == true)
+      {
+        grrRefreshBtn_Clicked(sender, null);
+        rrNeedsRefreshed = false;
+      }
+    }
+
     private void button11_Click(object sender, RoutedEventArgs e)
     {
       rrRefreshing = true;
@@ -780,6 +789,85 @@ namespace galmeTec
         chartZoomIn();
       else
         chartZoomOut();
+    }
+
+    private void button5_Click_1(object sender, RoutedEventArgs e)
+    {
+      chartZoomOut();
+    }
+
+    private void button7_Click(object sender, RoutedEventArgs e)
+    {
+      chartZoomIn();
+    }
+
+    // zoom in by 30% on each side: the x axis for a histogram, else the y axis
+    private void chartZoomIn()
+    {
+      double tempLimLX;
+      double tempLimLY;
+      double tempLimUX;
+      double tempLimUY;
+
+      if (chartType == 2)
+      {
+        tempLimLX = (double)lx.ActualMinimum;
+        tempLimUX = (double)lx.ActualMaximum;
+
+        tempLimUX = tempLimUX - (tempLimUX - (double)lx.ActualMinimum) * 0.3;
+        tempLimLX = tempLimLX + ((double)lx.ActualMaximum - tempLimLX) * 0.3;
+
+        updateChartSel(chart1, true, tempLimLX, tempLimUX);
+        return;
+      }
+
+      lx.Minimum = null;
+      lx.Maximum = null;
+
+      tempLimLY = (double)ly.ActualMinimum;
+      tempLimUY = (double)ly.ActualMaximum;
+
+      tempLimUY = tempLimUY - (tempLimUY - (double)ly.ActualMinimum) * 0.3;
+      tempLimLY = tempLimLY + ((double)ly.ActualMaximum - tempLimLY) * 0.3;
+
+      updateChartSel(chart1, true, double.NaN, double.NaN, tempLimLY, tempLimUY);
+    }
+
+    // zoom out by 50% on each side
+    private void chartZoomOut()
+    {
+      double tempLimLX;
+      double tempLimLY;
+      double tempLimUX;
+      double tempLimUY;
+
+      tempLimLX = (double)lx.ActualMinimum;
+      tempLimUX = (double)lx.ActualMaximum;
+
+      tempLimUX = tempLimUX + (tempLimUX - (double)lx.ActualMinimum) * 0.5;
+      tempLimLX = tempLimLX - ((double)lx.ActualMaximum - tempLimLX) * 0.5;
+
+      if (chartType == 2)
+      {
+        updateChartSel(chart1, true, tempLimLX, tempLimUX);
+        return;
+      }
+
+      // widen the x axis if needed
+      lx.Minimum = null;
+      lx.Maximum = null;
+      if (tempLimLX > (double)lx.ActualMinimum)
+        lx.Minimum = tempLimLX;
+      if (tempLimUX < (double)lx.ActualMaximum)
+        lx.Maximum = tempLimUX;
+
+      tempLimLY = (double)ly.ActualMinimum;
+      tempLimUY = (double)ly.ActualMaximum;
+
+      tempLimUY = tempLimUY + (tempLimUY - (double)ly.ActualMinimum) * 0.5;
+      tempLimLY = tempLimLY - ((double)ly.ActualMaximum - tempLimLY) * 0.5;
+
+      updateChartSel(chart1, true, double.NaN, double.NaN, tempLimLY, tempLimUY);
     }
 
     private void refreshChart_Click(object sender, RoutedEventArgs e)
