@@ -643,7 +643,7 @@ namespace galmeTec
             {
 
                 string manualPath = System.AppDomain.CurrentDomain.BaseDirectory + "\\galmetecHelp.chm";
-                System.Diagnostics.Process.Start(manualPath);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(manualPath) { UseShellExecute = true });
             }
             catch (Exception)
 

@@ -1540,6 +1540,11 @@ namespace galmeTec
             Close();
         }
 
+        private void cancelBTN1_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+
         private void radioButton6_Checked(object sender, RoutedEventArgs e)
         {
             if (dataGrid1 != null)

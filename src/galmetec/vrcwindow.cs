@@ -394,6 +394,7 @@ namespace galmeTec
 
         private void button2_Click(object sender, RoutedEventArgs e)
         {
+            this.Close();
         }
 
 

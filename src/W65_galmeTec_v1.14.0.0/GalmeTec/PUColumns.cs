@@ -18,5 +18,10 @@ namespace galmeTec
             listBox1.DisplayMemberPath = "uc";
             
         }
+
+        private void button1_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
     }
 }

@@ -21,6 +21,11 @@ namespace galmeTec {
             textBox1.Text = defaultEntry;
         }
 
+        private void button1_Click(object sender, RoutedEventArgs e){//ok button
+            result = textBox1.Text;
+            this.Close();
+        }
+
         private void button2_Click(object sender, RoutedEventArgs e){//cancel button
             this.Close();
         }
@@ -28,7 +33,7 @@ namespace galmeTec {
         public string ShowMe()
         {
           this.ShowDialog();
-          return textBox1.Text;
+          return result;
         }
     }
 }
