@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Win32;
 using Window = System.Windows.Window;
+using Range = Microsoft.Office.Interop.Excel.Range;
 using Microsoft.CSharp.RuntimeBinder;
 
 
