@@ -885,6 +885,10 @@ namespace galmeTec
             this.Cursor = Cursors.Arrow;
         }
 
+        private void chart1_SourceUpdated(object sender, System.Windows.Data.DataTransferEventArgs e)
+        {
+        }
+
         // redraws the red test-limit markers over the plot area
         private void chart1_SizeChanged(object sender, SizeChangedEventArgs e)
         {

@@ -386,6 +386,10 @@ namespace galmeTec
       }
     }
 
+    private void button2_Click_1(object sender, RoutedEventArgs e)
+    {
+    }
+
     private void tabItem3_GotFocus(object sender, RoutedEventArgs e)
     {
       if (rrNeedsRefreshed == true)
