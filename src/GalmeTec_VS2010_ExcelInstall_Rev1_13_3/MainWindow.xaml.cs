@@ -283,15 +283,6 @@ namespace galmeTec
             cw = new colorSettingsWindow(cset, sBrush);
         }
 
-        private void Window_Loaded(object sender, RoutedEventArgs e)
-        {
-            ((App)Application.Current).refreshChartBtn = refreshTbarBtn;
-
-            // series colours and preferences: the saved ones if there are any, else the defaults
-            loadPrefs(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\galmetec\\myprefs.vfo");
-            listBox1.ItemsSource = logFileData;
-        }
-
         ~MainWindow()
         {
             
