@@ -21,53 +21,6 @@ namespace galmeTec
     /// </summary>
     public partial class MainWindow : Window
     {
-        bool openDlg = false;
-        private static string tnum;
-
-        private static double deviceNum;
-        public logData ldPub;
-
-
-        public List<logData> logFileData;
-        public List<gstats> gt;
-
-        public double ulim;
-        public double llim;
-
-        public double minValue;
-        public double maxValue;
-        public bool filterOverange = false;
-        
-        public ListCollectionView selView;
-        public ListCollectionView testView;
-        public ListCollectionView gageView;
-
-        public busyWindow bw;
-
-        private bool rrRefreshing = false;
-        bool filteringActive;
-
-        bool tab5LostFocus;
-        bool tab4LostFocus;
-
-        bool stopMonitor;
-        bool newData;
-
-        bool debugLog;
-
-        private bool stopServer;
-
-        bool rrNeedsRefreshed;
-        bool chartNeedsRefreshed;
-
-        BackgroundWorker worker;
-        public StreamWriter srd;
-
-        BackgroundWorker workerS;
-
-        public IInputElement lastKeyboardFocus;
-       
-
         private void TB_limitResetBTN_Click(object sender, RoutedEventArgs e)
         {
             foreach (logData fd in listBox1.SelectedItems)

@@ -28,21 +28,6 @@ namespace galmeTec
 
     public partial class MainWindow : Window
     {
-        public Brush gridRowBrush;
-        private bool openDlg=false;
-        static private string tnum;
-        static private double deviceNum;
-        public int logIndex=0;
-        public logData ldPub;
-        public double ulim;
-        public double llim;
-        public ListCollectionView testView;
-        public ListCollectionView gageView;
-        private bool chartCtrlDown;
-        public colorSet cset;
-        public bool zoomWindow;
-
-
         private void mergeFiles()
         {
 
@@ -818,6 +803,17 @@ namespace galmeTec
             Panel.SetZIndex(g, -5);
         }
 
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            // hand the shared objects to App, where the other windows read them
+            App current = ((App)(Application.Current));
+            current.listBox1 = listBox1;
+            current.testSelDataGrid = testSelDataGrid;
+            current.rrDataGrid = rrDataGrid;
+            current.logFileData = logFileData;
+            current.sBrush = sBrush;
+        }
+
         private void Window_KeyDown(object sender, KeyEventArgs e)
         {
 
@@ -995,11 +991,6 @@ namespace galmeTec
         {
             Application.Current.Shutdown();
         }
-
-
-        public System.Collections.Generic.List<logData> logFileData;
-        public List<gstats> gt;
-        public List<Brush> sBrush;
 
         private void gageFilterTB_KeyDown(object sender, KeyEventArgs e)
         {
