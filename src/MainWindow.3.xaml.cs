@@ -14,12 +14,11 @@ using Xceed.Wpf.Toolkit;
 using System.Windows.Automation;
 using System.IO;
 using Microsoft.Win32;
-using Xceed.Wpf.Toolkit.PropertyGrid;
 
 using System.Windows.Controls.DataVisualization.Charting;
 using System.Windows.Controls.Primitives;
-using Xceed.Wpf.DataGrid;
 using Microsoft.Office;
+using Microsoft.Office.Interop.Excel;
 
 
 namespace galmeTec

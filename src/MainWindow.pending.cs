@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using System.Windows.Media;
 
 namespace galmeTec
 {
@@ -9,6 +10,22 @@ namespace galmeTec
     public enum viewType { line = 1, histogram = 2, scatter = 3, XvY = 4, delta = 5 }
 
     public delegate void UpdateLogFilesDelegate();
+
+    public class getColor : Window
+    {
+        public Brush seriesColor;
+    }
+
+    public class quickCheck : Window
+    {
+    }
+
+    public class addTestWindow : Window
+    {
+        public TextBox TB_testName = new TextBox(), TB_testNumber = new TextBox(), TB_units = new TextBox();
+        public Xceed.Wpf.Toolkit.DoubleUpDown UD_lowerLimit = new Xceed.Wpf.Toolkit.DoubleUpDown(), UD_upperLimit = new Xceed.Wpf.Toolkit.DoubleUpDown(), UD_factor = new Xceed.Wpf.Toolkit.DoubleUpDown();
+        public ComboBox CB_action = new ComboBox();
+    }
 
     public partial class MainWindow : Window
     {

@@ -11,11 +11,9 @@ using System.Windows.Media.Imaging;
 using System.IO;
 using System.Security.Cryptography;
 using System.Reflection;
-using galmeTec.drawGraph;
 using System.Windows.Controls.DataVisualization.Charting;
 using System.Windows.Controls.DataVisualization;
 using System.Windows.Controls.DataVisualization.Charting.Primitives;
-using WPFDataVisualizationTest;
 
 using System.Windows.Threading;
 

@@ -12,7 +12,6 @@ namespace galmeTec
     using System.IO;
     using System.Windows.Controls.DataVisualization.Charting;
     using System.Windows.Controls.DataVisualization;
-    using ReportSetting;
     using LogicNP.CryptoLicensing;
     using Xceed.Wpf.Toolkit;
 
