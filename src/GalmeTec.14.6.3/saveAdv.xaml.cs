@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Win32;
 using Window = System.Windows.Window;
+using Range = Microsoft.Office.Interop.Excel.Range;
 using Microsoft.CSharp.RuntimeBinder;
 
 
@@ -1537,6 +1538,11 @@ namespace galmeTec
                 }
                 bw.Close();
             }
+            Close();
+        }
+
+        private void cancelBTN1_Click(object sender, RoutedEventArgs e)
+        {
             Close();
         }
 
