@@ -123,11 +123,13 @@ namespace galmeTec
         public statWindow()
         {
             InitializeComponent();
+            fillSigmaTables();
         }
 
         public statWindow(List<headerData> hdtemp)
         {
             InitializeComponent();
+            fillSigmaTables();
             hdata = hdtemp;
         }
 

@@ -26,16 +26,6 @@ namespace galmeTec
     /// </summary>
     public partial class statWindow : System.Windows.Window
     {
-        Boolean dpNever = false;
-        public Boolean zoomToLimits = false;
-        Boolean panModeChanging = false;
-        Boolean chartCtrlDown = false;
-        double llim;
-        double ulim;
-
-        Boolean statDataGrid_limitChanged = false;
-        Boolean statDataGrid_cellEditing = false;
-
         private void TB_chartDelta_Click(object sender, RoutedEventArgs e)
         {
             TB_chartHisto.IsChecked = false;
@@ -480,6 +470,14 @@ namespace galmeTec
 
         private void StatsWindow_Loaded(object sender, RoutedEventArgs e)
         {
+            dataGrid1.ItemsSource = this.gt;
+            this.dataGrid1.Items.Refresh();
+            statsRightExpander.IsExpanded = false;
+        }
+
+        // sigma constant tables, filled by the constructors before the first updateChart
+        private void fillSigmaTables()
+        {
             c4.Add(0.9400);
             c4.Add(0.9515);
             c4.Add(0.9594);
@@ -559,11 +557,6 @@ namespace galmeTec
             d2_x.Add(0.255);
             d2_x.Add(0.253);
             d2_x.Add(0.250);
-
-
-            dataGrid1.ItemsSource = this.gt;
-            this.dataGrid1.Items.Refresh();
-            statsRightExpander.IsExpanded = false;
         }
         private void getStats()
         {

@@ -7,7 +7,6 @@ using System.Windows.Controls.DataVisualization.Charting;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using ViewDataLogic;
 
 namespace galmeTec
 {
