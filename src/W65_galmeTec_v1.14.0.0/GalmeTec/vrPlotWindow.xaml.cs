@@ -229,7 +229,7 @@ namespace galmeTec
     {
         public double llim { get; set; }
         public double ulim { get; set; }
-        public int tnum { get; set; }
+        public String tnum { get; set; }
         public String tname { get; set; }
         public String units { get; set; }
         public int failures { get; set; }
