@@ -13,7 +13,6 @@ using System.Drawing.Printing;
 using System.Printing;
 using System.Windows.Resources;
 using System.Data;
-using mcUtility;
 
 namespace galmeTec
 {
