@@ -810,6 +810,11 @@ namespace galmeTec
             current.rrDataGrid = rrDataGrid;
             current.logFileData = logFileData;
             current.sBrush = sBrush;
+            current.refreshChartBtn = refreshTbarBtn;
+
+            // series colours and preferences: the saved ones if there are any, else the defaults
+            loadPrefs(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\galmetec\\myprefs.vfo");
+            listBox1.ItemsSource = logFileData;
         }
 
         private void Window_KeyDown(object sender, KeyEventArgs e)
