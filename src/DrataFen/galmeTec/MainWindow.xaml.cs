@@ -810,6 +810,11 @@ namespace galmeTec
             current.rrDataGrid = rrDataGrid;
             current.logFileData = logFileData;
             current.sBrush = sBrush;
+            current.refreshChartBtn = refreshTbarBtn;
+
+            // series colours and preferences: the saved ones if there are any, else the defaults
+            loadPrefs(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\galmetec\\myprefs.vfo");
+            listBox1.ItemsSource = logFileData;
         }
 
         private void Window_KeyDown(object sender, KeyEventArgs e)
@@ -896,6 +901,15 @@ namespace galmeTec
                 testView.Refresh();
             }
             this.Cursor = Cursors.Arrow;
+        }
+
+        // with checkBox1 (filter as you type) on, the Apply button is off: filter on each change
+        private void testFilterTB_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (checkBox1.IsChecked == true)
+            {
+                testFilterApplyBTN_Click(sender, null);
+            }
         }
 
         private void testFilterTB_KeyDown(object sender, KeyEventArgs e)
@@ -1008,6 +1022,21 @@ namespace galmeTec
 
                 }
                 this.Cursor = Cursors.Arrow;
+            }
+        }
+
+        // test name and number filter as they are typed
+        private void gageFilterTB_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (gt != null && gageFilterCB.SelectedIndex >= 0 && gageFilterACB.SelectedIndex >= 0)
+            {
+                if (gageFilterCB.Text == "Test Name" || gageFilterCB.Text == "Test #")
+                {
+                    gageView = (ListCollectionView)CollectionViewSource.GetDefaultView(gt);
+                    rrDataGrid.ItemsSource = gageView;
+                    gageView.Filter = filterGage;
+                    gageView.Refresh();
+                }
             }
         }
 
