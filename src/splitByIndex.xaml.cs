@@ -33,7 +33,7 @@ namespace galmeTec
                 //create a new logData structure
                 //filter out those that do not have proper index
                 logData ld = new logData(_ld);
-                ld.id = _maxID + 1;
+                ld.id = _maxID + 1 + i;
                 ld.pdata.Clear();
 
                 //foreach header and partData

@@ -1645,6 +1645,7 @@ namespace galmeTec
                 dlg.FileName = "log1";
                 dlg.AddExtension = true;
                 dlg.ShowDialog();
+                fileNameTB.Text = dlg.FileName;
                 fileTypeCB.SelectedIndex = dlg.FilterIndex - 1;
                 saveFile(dlg.FileName);
             }
