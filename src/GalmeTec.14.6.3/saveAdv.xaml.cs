@@ -1644,7 +1644,8 @@ namespace galmeTec
                 string s = fileTypeCB.SelectedValue.ToString();
                 dlg.FileName = "log1";
                 dlg.AddExtension = true;
-                dlg.ShowDialog();
+                if (dlg.ShowDialog() != true)
+                    return;
                 fileNameTB.Text = dlg.FileName;
                 fileTypeCB.SelectedIndex = dlg.FilterIndex - 1;
                 saveFile(dlg.FileName);
