@@ -815,6 +815,7 @@ namespace galmeTec
             // series colours and preferences: the saved ones if there are any, else the defaults
             loadPrefs(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\galmetec\\myprefs.vfo");
             listBox1.ItemsSource = logFileData;
+            CB_statView.ItemsSource = ccList;
         }
 
         private void Window_KeyDown(object sender, KeyEventArgs e)
