@@ -201,7 +201,7 @@ namespace galmeTec
 
         private void button17_Click(object sender, RoutedEventArgs e)
         {
-            if (testSelDataGrid.SelectedIndex < (testSelDataGrid.Items.Count - 2))
+            if (testSelDataGrid.SelectedIndex < (testSelDataGrid.Items.Count - 1))
             {
                 testSelDataGrid.SelectedIndex = testSelDataGrid.SelectedIndex + 1;
             }
