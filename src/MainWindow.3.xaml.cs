@@ -309,6 +309,7 @@ namespace galmeTec
                     }
 
 
+                    header.index = ldata.headers.Count;
                     ldata.headers.Add(header);
 
 

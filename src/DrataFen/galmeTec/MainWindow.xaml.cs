@@ -811,6 +811,7 @@ namespace galmeTec
             current.logFileData = logFileData;
             current.sBrush = sBrush;
             current.refreshChartBtn = refreshTbarBtn;
+            current.vrColumns = vrColumns;
 
             // series colours and preferences: the saved ones if there are any, else the defaults
             loadPrefs(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\galmetec\\myprefs.vfo");

@@ -1158,6 +1158,10 @@ namespace galmeTec
                                             tempTest.FTR.rtn_icnt = stdf_rec.ftr.rtn_icnt;
                                             tempTest.FTR.pgm_icnt = stdf_rec.ftr.pgm_icnt;
                                             int iloop1 = 0;
+                                            tempTest.FTR.rtn_indx = new UInt16[stdf_rec.ftr.rtn_icnt];
+                                            tempTest.FTR.rtn_stat = new Byte[stdf_rec.ftr.rtn_icnt];
+                                            tempTest.FTR.pgn_indx = new UInt16[stdf_rec.ftr.pgm_icnt];
+                                            tempTest.FTR.pgn_stat = new Byte[stdf_rec.ftr.pgm_icnt];
 
                                             // copy the content arrays from stdf record structure to header
                                             while (iloop1 < stdf_rec.ftr.rtn_icnt)
