@@ -5,31 +5,15 @@ namespace galmeTec.Tests
 {
     public class LimitCheckTests
     {
-        static headerData header(string tnum, params float[] values)
-        {
-            headerData hd = new headerData();
-            hd.tnum = tnum;
-            hd.tName = "test" + tnum;
-            for (int i = 0; i < values.Length; i++)
-            {
-                testData3 td = new testData3();
-                td.index = (uint)i;
-                td.value = values[i];
-                hd.testdata.Add(td);
-            }
-            return hd;
-        }
-
         [Fact]
         public void LimitSetsGiveFailsPerTestAndFailingParts()
         {
-            headerData a = header("1", 1f, 2f, 3f, 4f);
-            a.llim = 1.5; a.ulim = 3.5;
+            headerData a = StatsTests.header("1", 1.5, 3.5, 1f, 2f, 3f, 4f);
             a.ftLow = 0; a.ftHi = 10;
             a.qcLow = 2.5; a.qcHi = 10;
             a.vrLo = 0; a.vrHi = 2.5;
-            headerData b = header("2", 5f, 5f, 9f, 5f);
-            b.llim = 4; b.ulim = 6;
+            headerData b = StatsTests.header("2", 4, 6, 5f, 5f, 9f, 5f);
+            b.tName = "test2";
             b.ftLow = 4; b.ftHi = 6;
             b.qcLow = 4; b.qcHi = 10;
             b.vrLo = 4; b.vrHi = 6;

@@ -5,7 +5,7 @@ namespace galmeTec.Tests
 {
     public class StatsTests
     {
-        static headerData header(string tnum, double llim, double ulim, params float[] values)
+        internal static headerData header(string tnum, double llim, double ulim, params float[] values)
         {
             headerData hd = new headerData();
             hd.tnum = tnum;
