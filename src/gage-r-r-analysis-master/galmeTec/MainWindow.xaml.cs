@@ -337,7 +337,7 @@ namespace galmeTec
               returnValue = false;
         }
 
-        if (gageFilterCB.Text == "%% Fails")
+        if (gageFilterCB.Text == "% Fails")
         {
           if (gageFilterACB.Text == "<")
             if (Convert.ToSingle(digitalTest.pctFails) < Convert.ToSingle(str))
