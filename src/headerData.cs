@@ -9,7 +9,7 @@ namespace galmeTec
         public string tnum { get; set; }
         public string tName { get; set; }
         public string units { get; set; }
-        public string tDesc { get; set; }
+        public string tDesc { get; set; } = "";
         public List<testData3> testdata { get; set; }
         public double llim { get; set; }
         public double ulim { get; set; }

@@ -9,8 +9,8 @@ namespace galmeTec
         public int deviceNum { get; set; }
         public int bin { get; set; }
         public ushort hard_bin { get; set; }
-        public string result { get; set; }
-        public string resultSummary { get; set; }
+        public string result { get; set; } = "";
+        public string resultSummary { get; set; } = "";
         public bool filtered { get; set; }
         public int site { get; set; }
         public int head { get; set; }

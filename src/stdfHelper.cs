@@ -130,6 +130,8 @@ namespace galmeTec
                     rec.prr.y_coord = (short)u2(0x8000);
                     rec.prr.test_time = u4();
                     rec.prr.part_id = cn();
+                    if (rec.prr.part_id == "")
+                        rec.prr.part_id = "<not specified>";    // PART_ID is optional
                     rec.prr.part_txt = cn();
                     rec.prr.part_fix = bytes(u1());
                     break;

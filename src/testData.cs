@@ -45,7 +45,7 @@ namespace galmeTec
         public int site { get; set; }
         public int xCoord { get; set; }
         public int yCoord { get; set; }
-        public string testResult { get; set; }
+        public string testResult { get; set; } = "";
         public string testAlarm { get; set; }
         public string partResult { get; set; }
         public bool testFiltered { get; set; }

@@ -187,7 +187,7 @@ namespace galmeTec
                 List<partData> partsToSave = new List<partData>();
 
 
-                if (saveAllParts_RB.IsChecked == true)
+                if (saveAllParts_RB.IsChecked == true || radioButton6.IsChecked == true)
                 {
                     partsToSave = ld.pdata;
                 }
@@ -301,6 +301,8 @@ namespace galmeTec
                     sh_.write_record(ld.mir_rec);
                     #endregion
                     #endregion
+                    foreach (headerData hd in ld.headers)
+                        hd.header_written = false;
                     foreach (partData pd in partsToSave)
                     {
                         if (radioButton7.IsChecked == true)
@@ -709,7 +711,7 @@ namespace galmeTec
                 List<partData> partsToSave = new List<partData>();
 
 
-                if (saveAllParts_RB.IsChecked == true)
+                if (saveAllParts_RB.IsChecked == true || radioButton6.IsChecked == true)
                 {
                     partsToSave = ld.pdata;
                 }
@@ -1073,7 +1075,7 @@ namespace galmeTec
                     foreach(partData pd in partsToSave)
                     {
                         bool chkP = false;
-                        if (saveAllParts_RB.IsChecked == true)
+                        if (saveAllParts_RB.IsChecked == true || radioButton6.IsChecked == true)
                             chkP = true;
                         else if (radioButton4.IsChecked == true&&pd.filtered)
                             chkP = true;
@@ -1122,7 +1124,7 @@ namespace galmeTec
                         foreach (partData pd in partsToSave)
                         {
                             List<float> tdPass = new List<float>();
-                            if (saveAllParts_RB.IsChecked == true)
+                            if (saveAllParts_RB.IsChecked == true || radioButton6.IsChecked == true)
                                 tdPass = (from part in hd.testdata where part.index == pd.index select part.value).ToList();
                             else if (radioButton4.IsChecked == true)
                                 tdPass = (from part in hd.testdata where (part.index == pd.index && part.partFiltered) select part.value).ToList();

@@ -59,6 +59,8 @@ namespace galmeTec.Tests
             prr.test_time = 250;
             prr.part_id = "17";
             sh.write_record(prr);
+            prr.part_id = "";
+            sh.write_record(prr);
 
             ms.Position = 0;
             stdfHelper rd = new stdfHelper(ms);
@@ -112,6 +114,8 @@ namespace galmeTec.Tests
             Assert.Equal(250UL, r.prr.test_time);
             Assert.Equal("17", r.prr.part_id);
             Assert.Equal("", r.prr.part_txt);
+            r = rd.get_record();
+            Assert.Equal("<not specified>", r.prr.part_id);  // an empty PART_ID, as the loader expects it
             r = rd.get_record();
             Assert.False(r.valid);
             rd.logClose();

@@ -714,6 +714,10 @@ namespace galmeTec
 
 
                         }
+                        foreach (headerData hd in ld.headers)
+                            foreach (testData3 td in hd.testdata)
+                                if (td.index < ld.pdata.Count)
+                                    ld.pdata[(int)td.index].tCount++;         // used to filter parts without any tests due to filter, etc
                         logFileData.Add(ld);
                         listBox1.ItemsSource = logFileData;
                         listBox1.DisplayMemberPath = "userName";

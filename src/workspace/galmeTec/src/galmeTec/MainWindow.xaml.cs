@@ -432,7 +432,8 @@ namespace galmeTec
                 logData ld = (logData)listBox1.SelectedItem;
                 try
                 {
-                    ld.userName = tdc;
+                    if (tdc != null)
+                        ld.userName = tdc;
                 }
                 catch (Exception)
                 {
