@@ -1915,6 +1915,9 @@ namespace galmeTec
             {
                 MessageBox.Show("Error Updating Chart.\nException details:\n" + e1.Message, "Charting Error", MessageBoxButton.OK);
             }
+            // the limit markers once the chart has its new axes
+            if (chartTemp == chart1)
+                Dispatcher.BeginInvoke(new Action(() => chart1_SizeChanged(this, null)), System.Windows.Threading.DispatcherPriority.Loaded);
             dlog("exiting update chart");
             return;   
         }

@@ -822,7 +822,7 @@ namespace galmeTec
                 if (waferMapIndex != logFileIndex)
                 {
                     waferMapCanvas.Children.Clear();
-                    wm.initMap((logData)listBox1.SelectedItem);
+                    wm.initMap((logData)listBox1.SelectedItem, waferMapCanvas, wMapDisplayState);
                     waferMapIndex = logFileIndex;
                 }
                 if (wMapDisplayState == 2 && hdata != null)
@@ -880,8 +880,6 @@ namespace galmeTec
                 updateChartSel(chart1, true, double.NaN, double.NaN, double.NaN, double.NaN);
             }
 
-            // the limit markers once the chart has its new axes
-            Dispatcher.BeginInvoke(new Action(() => chart1_SizeChanged(this, null)), DispatcherPriority.Loaded);
             this.Cursor = Cursors.Arrow;
         }
 

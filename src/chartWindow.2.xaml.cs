@@ -377,7 +377,7 @@ namespace galmeTec {
         private void button17_Click(object sender, RoutedEventArgs e) {
             DataGrid theGrid = ((App)App.Current).testSelDataGrid;
             //smart scroll here...
-            if(theGrid.SelectedIndex < theGrid.Items.Count - 2) { //-2=roll bar and last item being selected already
+            if(theGrid.SelectedIndex < theGrid.Items.Count - 1) { //-1=last item being selected already
                 theGrid.SelectedIndex = theGrid.SelectedIndex + 1;
             }
         }

@@ -1093,10 +1093,17 @@ namespace galmeTec
 
         private void FileStats_Click(object sender, RoutedEventArgs e)
         {
+            if (testSelDataGrid.SelectedItems.Count < 1)
+            {
+                Xceed.Wpf.Toolkit.MessageBox.Show("Please select test to display detailed statistics.", "Detailed Statistics Display Error");
+                return;
+            }
+            List<headerData> hdlist = testSelDataGrid.SelectedItems.OfType<headerData>().ToList();
 
-            statWindow statWin = new statWindow();
+            statWindow statWin = new statWindow(hdlist);
 
             statWin.Show();
+            statWin.updateChart(hdlist);
         }
 
         private void MI_detailedStats_Click(object sender, RoutedEventArgs e)

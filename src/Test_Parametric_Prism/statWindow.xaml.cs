@@ -291,8 +291,7 @@ namespace galmeTec
         }
         private void zoomOutCM_Clicked(object sender, RoutedEventArgs e)
         {
-
-
+            chartZoomOut();
         }
         private void chartCM_saveToPNG(object sender, RoutedEventArgs e)
         {
@@ -366,7 +365,7 @@ namespace galmeTec
         private void button17_Click(object sender, RoutedEventArgs e)
         {
             DataGrid rrDataGrid = ((App)Application.Current).rrDataGrid;
-            if (rrDataGrid.SelectedIndex < rrDataGrid.Items.Count-2)
+            if (rrDataGrid.SelectedIndex < rrDataGrid.Items.Count-1)
             {
                 rrDataGrid.SelectedIndex = rrDataGrid.SelectedIndex + 1;
             }

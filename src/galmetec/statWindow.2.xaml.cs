@@ -591,14 +591,34 @@ namespace galmeTec
             gstats gt = (gstats)this.dataGrid1.SelectedItem;
 
             string testnum = gt.tNum;
+            headerData h = lb.SelectedItems.OfType<logData>().Where(ld => ld.id == gt.dataSetID).SelectMany(ld => ld.headers).FirstOrDefault(headers => headers.tnum == testnum);
+            if (h != null)
+                useLimits(gt, h.llim, h.ulim);
         }
         private void MI_useFTLimits(object sender, RoutedEventArgs e)
         {
-
+            gstats gt = (gstats)this.dataGrid1.SelectedItem;
+            useLimits(gt, gt.ftLowLim, gt.ftHiLim);
         }
         private void MI_useQCLimits(object sender, RoutedEventArgs e)
         {
-
+            gstats gt = (gstats)this.dataGrid1.SelectedItem;
+            useLimits(gt, gt.qcLowLim, gt.qcHiLim);
+        }
+        // the row's test takes these limits in the selected data sets, as an edit of its llim/ulim cells does; table and chart recomputed
+        private void useLimits(gstats gt, double lo, double hi)
+        {
+            foreach (logData ld in listBox1.SelectedItems)
+            {
+                foreach (headerData h in ld.headers.Where(headers => headers.tnum == gt.tNum))
+                {
+                    h.llim = lo;
+                    h.ftLow = lo;
+                    h.ulim = hi;
+                    h.ftHi = hi;
+                }
+            }
+            updateChart(testSelDataGrid.Items.OfType<headerData>().ToList());
         }
         private void button3_Click(object sender, RoutedEventArgs e)
         {

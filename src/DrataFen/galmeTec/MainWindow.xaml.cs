@@ -821,6 +821,7 @@ namespace galmeTec
             loadPrefs(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\galmetec\\myprefs.vfo");
             listBox1.ItemsSource = logFileData;
             CB_statView.ItemsSource = ccList;
+            maxDataPoints = Convert.ToInt32(maxDataPointsUD.Value);
         }
 
         private void Window_KeyDown(object sender, KeyEventArgs e)

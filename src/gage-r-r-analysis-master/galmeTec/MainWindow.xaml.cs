@@ -765,7 +765,7 @@ namespace galmeTec
 
           chartCount++;
 
-          if (chartCount >= testSelDataGrid.SelectedItems.Count)
+          if (chartCount >= selHeaders.Count)
             break;
         }
       }
