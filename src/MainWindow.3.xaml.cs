@@ -373,10 +373,21 @@ namespace galmeTec
             if (boxPlotMode == true)
             {
                 boxPlotMode = false;
+                if (PresentationSource.FromVisual(bp) != null)
+                {
+                    bp.Close();
+                }
             }
             else
             {
                 boxPlotMode = true;
+                // a new box plot window when there is none or it was closed
+                if (bp == null || PresentationSource.FromVisual(bp) == null)
+                {
+                    bp = new boxPlot();
+                }
+                bp.Show();
+                bp.draw(bp.canvas1, testSelDataGrid.SelectedItem as headerData);
             }
         }
 

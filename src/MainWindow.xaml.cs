@@ -813,6 +813,12 @@ namespace galmeTec
         {
             headerData hdata = testSelDataGrid.SelectedItem as headerData;
 
+            // the open box plot follows the selected test
+            if (boxPlotMode && PresentationSource.FromVisual(bp) != null)
+            {
+                bp.draw(bp.canvas1, hdata);
+            }
+
             if (waferMapMode)
             {
                 if (wm == null || listBox1.SelectedItems.Count < 1)

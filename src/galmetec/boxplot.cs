@@ -187,24 +187,49 @@ namespace galmeTec
         List<System.Drawing.Color> sbListBin = new List<System.Drawing.Color>();
 
 
-        public void draw(Canvas gt, List<testData3> td, StackPanel valueSP, StackPanel colorSP)
-        {
-            long width = x_max - x_min;
-            long height = y_max - y_min;
+        // the test drawn last, redrawn when the window changes size
+        headerData hdata;
 
+        public void draw(Canvas gt, headerData hd)
+        {
             double vmax = 0;
             double vmin = 0;
-            double vtotal = 0;
-            double vavg = 0;
             double vdelta = 0;
             int ct = ((App)Application.Current).listBox1.SelectedItems.Count;
-            double ctop = Canvas.GetTop(gt);
-            double cbot = Canvas.GetBottom(gt);
-            double cl = Canvas.GetLeft(gt);
-            double cr = Canvas.GetRight(gt);
+            hdata = hd;
             gt.Children.Clear();
-            valueSP.Children.Clear();
-            colorSP.Children.Clear();
+            if (hd == null)
+            {
+                return;
+            }
+
+            // the test's unfiltered values in each selected data set, sorted
+            List<List<float>> vlist = new List<List<float>>();
+            foreach (logData ld in ((App)Application.Current).listBox1.SelectedItems)
+            {
+                List<float> data = new List<float>();
+                try
+                {
+                    data = ld.headers.First(header => header.tnum == hd.tnum).testdata.
+                    Where(part => ld.pdata[(int)part.index].filtered == false && part.testFiltered == false)
+                    .Select(part => part.value).OrderBy(v => v).ToList();
+                }
+                catch
+                {
+                }
+                vlist.Add(data);
+            }
+            List<float> all = vlist.SelectMany(v => v).ToList();
+            if (all.Count < 1)
+            {
+                return;
+            }
+            vmax = all.Max();
+            vmin = all.Min();
+            vdelta = (vmax - vmin) == 0 ? 1 : vmax - vmin;
+            // canvas position of a value; one slot per data set
+            Func<double, double> ypos = v => gt.ActualHeight - (v - vmin) / vdelta * gt.ActualHeight;
+            double w = (gt.ActualWidth) / ct;
 
             System.Drawing.Color c = System.Drawing.Color.Blue;
 
@@ -212,37 +237,49 @@ namespace galmeTec
 
             foreach (logData ld in ((App)Application.Current).listBox1.SelectedItems)
             {
+                List<float> data = vlist[i];
+                double x = w * i + w * .25;
+                i++;
+                if (data.Count < 1)
+                {
+                    continue;
+                }
+                // percentile p of the sorted values (nearest rank)
+                Func<double, double> pct = p => data[(int)Math.Round(p * (data.Count - 1))];
+
                 // Declare Rectangle
                 System.Windows.Shapes.Rectangle rct = new System.Windows.Shapes.Rectangle();
                 System.Windows.Media.SolidColorBrush blush = new System.Windows.Media.SolidColorBrush();
                 blush.Color = System.Windows.Media.Color.FromArgb(c.A, c.R, c.G, c.B);
-                rct.Fill = blush;
+                rct.Fill = ld.seriesColor ?? blush;
                 rct.StrokeThickness = .5;
                 rct.Stroke = System.Windows.Media.Brushes.White;
-                int offset = 5;
 
-                double w = (gt.ActualWidth) / (ct + offset);
-                double h = (gt.ActualHeight);
-                double x = (w / (ct + 1)) * i;
-                double y = x * .5;
-                rct.Width = w;
-                rct.Height = h * .5;
+                // the box in the middle half of the slot
+                rct.Width = w * .5;
+                rct.Height = ypos(pct(.25)) - ypos(pct(.75));
+                Canvas.SetLeft(rct, x);
+                Canvas.SetTop(rct, ypos(pct(.75)));
 
-                double x_pos = rct.Width - x_min - 1;
-                x_pos = x_pos * rct.Width;
+                // whisker from min to max, behind the box
+                Line vLine = new Line();
+                vLine.Stroke = System.Windows.Media.Brushes.Black;
+                vLine.X1 = x + rct.Width * .5;
+                vLine.X2 = vLine.X1;
+                vLine.Y1 = ypos(data[0]);
+                vLine.Y2 = ypos(data[data.Count - 1]);
+                gt.Children.Add(vLine);
+                gt.Children.Add(rct);
 
-                //draw a line
+                //draw a line at the median
                 Line hLine = new Line();
-                hLine.Stroke = System.Windows.Media.Brushes.Blue;
+                hLine.Stroke = System.Windows.Media.Brushes.Black;
                 hLine.StrokeThickness = 2;
                 hLine.X1 = x;
-                hLine.X2 = h * .75;
-                hLine.Y1 = x;
-                hLine.Y2 = h * .75;
+                hLine.X2 = x + rct.Width;
+                hLine.Y1 = ypos(pct(.5));
+                hLine.Y2 = hLine.Y1;
                 gt.Children.Add(hLine);
-                i++;
-
-
             }
 
         }
@@ -423,6 +460,7 @@ namespace galmeTec
 
         private void Window_SizeChanged(object sender, SizeChangedEventArgs e)
         {
+            draw(canvas1, hdata);
         }
 
         private void button1_Click(object sender, RoutedEventArgs e)
