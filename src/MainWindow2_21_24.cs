@@ -589,6 +589,26 @@ namespace galmeTec {
                                     }
                                 }
 
+                                while(temp != "[STAT_LIST_SETTINGS]" && temp != null)
+                                    temp = readPref.ReadLine();
+
+                                if(temp == "[STAT_LIST_SETTINGS]") {
+                                    ccList.Clear();
+                                    statListData sld = null;
+                                    temp = readPref.ReadLine();
+                                    while(temp != "[/STAT_LIST_SETTINGS]" && temp != null) {
+                                        if(temp.StartsWith("LIST NAME =")) {
+                                            sld = new statListData();
+                                            sld.name = temp.Substring("LIST NAME =".Length);
+                                            ccList.Add(sld);
+                                        }
+                                        else if(temp.StartsWith("NAME=") && sld != null)
+                                            sld.showList.Add(temp.Substring("NAME=".Length));
+                                        temp = readPref.ReadLine();
+                                    }
+                                    CB_statView.Items.Refresh();
+                                }
+
                                 readPref.Close();
                             }
                         }

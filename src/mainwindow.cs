@@ -933,7 +933,7 @@ namespace galmeTec
                         {
                             Console.WriteLine("Client connected");
 
-                            string buffer = TB_serverSend.Text;
+                            string buffer = serverSendText;
                             sw.WriteLine(buffer);
                             Console.WriteLine(buffer);
                             sw.Flush();
@@ -997,6 +997,7 @@ namespace galmeTec
                         {
                             string buffer = sr.ReadLine();
                             Console.WriteLine(buffer);
+                            Dispatcher.Invoke(new Action(() => TB_clientRCV.Text = buffer));
 
                             sw.WriteLine("Client Message");
                             Console.WriteLine("Client Message");
@@ -1027,13 +1028,14 @@ namespace galmeTec
 
         private void serverSendBytes_Click(object sender, RoutedEventArgs e)
         {
-
+            serverSendText = TB_serverSend.Text;
             newData = true;
 
         }
 
         private void clientRcvBytes_Click(object sender, RoutedEventArgs e)
         {
+            newData = true;    // the client reads the next line
         }
 
         private void MI_enableDebugLog(object sender, RoutedEventArgs e)

@@ -159,6 +159,7 @@ namespace galmeTec
         private bool chartNeedsRefreshed = true;
         private bool stopMonitor = false;
         private bool newData = false;
+        private string serverSendText = string.Empty;    // Send's text, taken on the window's thread for the server worker
         private List<statListData> ccList = new List<statListData>();
         private bool debugLog = false;
         private bool stopServer = false;

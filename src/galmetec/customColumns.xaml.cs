@@ -167,7 +167,8 @@ namespace galmeTec
 
             string prefUrl = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\galmetec\\myprefs1.vfo";
 
-            StreamReader sr = new System.IO.StreamReader(prefUrl);
+            // no views saved yet: start a new file
+            StreamReader sr = File.Exists(prefUrl) ? new System.IO.StreamReader(prefUrl) : new System.IO.StreamReader(Stream.Null);
 
             if (sr != null)
             {
@@ -223,6 +224,7 @@ namespace galmeTec
 
                 string url = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\galmetec\\myprefs1.vfo";
                 
+                Directory.CreateDirectory(System.IO.Path.GetDirectoryName(url));
                 StreamWriter sw = new StreamWriter(url);
 
                 foreach (string l in linesList)

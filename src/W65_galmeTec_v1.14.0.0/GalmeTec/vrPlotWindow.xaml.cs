@@ -152,6 +152,7 @@ namespace galmeTec
         private void vrDataGrid_CurrentCellChanged(object sender, EventArgs e)
         {
             if (limitChanged) {
+                this.vrDataGrid.CommitEdit(DataGridEditingUnit.Row, true);    // no refresh while a row is in edit
                 this.vrDataGrid.Items.Refresh();
                 limitChanged = false; 
             }
@@ -160,6 +161,7 @@ namespace galmeTec
 
         private void vrDataGrid_SourceUpdated(object sender, System.Windows.Data.DataTransferEventArgs e)
         {
+            vrDataGrid.CommitEdit(DataGridEditingUnit.Row, true);    // no refresh while a row is in edit
             vrDataGrid.Items.Refresh();
         }
 

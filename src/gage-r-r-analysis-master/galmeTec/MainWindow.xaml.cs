@@ -386,8 +386,38 @@ namespace galmeTec
       }
     }
 
+    // exports the Stats grid as shown (filtered rows, visible columns, headers first) to a CSV file
     private void button2_Click_1(object sender, RoutedEventArgs e)
     {
+      Stream s = Stream.Null;
+      SaveFileDialog sfd = new SaveFileDialog();
+
+      sfd.DefaultExt = "*.csv";
+      sfd.Filter = "Comma Separated Values (*.csv)|*.csv";
+      sfd.FileName = "stats";
+
+      if (sfd.ShowDialog() == true)
+      {
+        try
+        {
+          s = sfd.OpenFile();
+        }
+        catch (Exception x)
+        {
+          MessageBox.Show(x.Message, "File Error", MessageBoxButton.OK);
+          return;
+        }
+
+        StreamWriter sw = new StreamWriter(s);
+        List<DataGridTextColumn> cols = rrDataGrid.Columns.OfType<DataGridTextColumn>().Where(c => c.Visibility == Visibility.Visible).OrderBy(c => c.DisplayIndex).ToList();
+
+        sw.WriteLine(string.Join(",", cols.Select(c => c.Header)));
+        foreach (object row in rrDataGrid.Items)
+        {
+          sw.WriteLine(string.Join(",", cols.Select(c => row.GetType().GetProperty(((Binding)c.Binding).Path.Path)?.GetValue(row))));
+        }
+        sw.Close();
+      }
     }
 
     private void tabItem3_GotFocus(object sender, RoutedEventArgs e)
@@ -518,7 +548,12 @@ namespace galmeTec
 
     private void partGridPrintClicked(object sender, RoutedEventArgs e)
     {
+      PrintDialog printDlg = new PrintDialog();
 
+      if (printDlg.ShowDialog() == true)
+      {
+        printDlg.PrintVisual(dataGrid1, "printing part data");
+      }
     }
 
     private void button8_Click_1(object sender, RoutedEventArgs e)
