@@ -389,34 +389,29 @@ namespace galmeTec
     // exports the Stats grid as shown (filtered rows, visible columns, headers first) to a CSV file
     private void button2_Click_1(object sender, RoutedEventArgs e)
     {
-      Stream s = Stream.Null;
       SaveFileDialog sfd = new SaveFileDialog();
-
       sfd.DefaultExt = "*.csv";
       sfd.Filter = "Comma Separated Values (*.csv)|*.csv";
       sfd.FileName = "stats";
 
       if (sfd.ShowDialog() == true)
       {
+        List<DataGridTextColumn> cols = rrDataGrid.Columns.OfType<DataGridTextColumn>().Where(c => c.Visibility == Visibility.Visible).OrderBy(c => c.DisplayIndex).ToList();
+        List<string> lines = new List<string>();
+
+        lines.Add(string.Join(",", cols.Select(c => c.Header)));
+        foreach (object row in rrDataGrid.Items)
+        {
+          lines.Add(string.Join(",", cols.Select(c => row.GetType().GetProperty(((Binding)c.Binding).Path.Path)?.GetValue(row))));
+        }
         try
         {
-          s = sfd.OpenFile();
+          File.WriteAllLines(sfd.FileName, lines);
         }
         catch (Exception x)
         {
           MessageBox.Show(x.Message, "File Error", MessageBoxButton.OK);
-          return;
         }
-
-        StreamWriter sw = new StreamWriter(s);
-        List<DataGridTextColumn> cols = rrDataGrid.Columns.OfType<DataGridTextColumn>().Where(c => c.Visibility == Visibility.Visible).OrderBy(c => c.DisplayIndex).ToList();
-
-        sw.WriteLine(string.Join(",", cols.Select(c => c.Header)));
-        foreach (object row in rrDataGrid.Items)
-        {
-          sw.WriteLine(string.Join(",", cols.Select(c => row.GetType().GetProperty(((Binding)c.Binding).Path.Path)?.GetValue(row))));
-        }
-        sw.Close();
       }
     }
 
