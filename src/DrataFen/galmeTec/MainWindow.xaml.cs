@@ -470,6 +470,15 @@ namespace galmeTec
 
         }
 
+        // counts each part's results, used to filter parts without any tests due to filter, etc
+        private void countTests(logData ld)
+        {
+            foreach (headerData hd in ld.headers)
+                foreach (testData3 td in hd.testdata)
+                    if (td.index < ld.pdata.Count)
+                        ld.pdata[(int)td.index].tCount++;
+        }
+
         private void openSession(string sessionFileName)
         {
             int pcount = 0;
@@ -714,10 +723,7 @@ namespace galmeTec
 
 
                         }
-                        foreach (headerData hd in ld.headers)
-                            foreach (testData3 td in hd.testdata)
-                                if (td.index < ld.pdata.Count)
-                                    ld.pdata[(int)td.index].tCount++;         // used to filter parts without any tests due to filter, etc
+                        countTests(ld);
                         logFileData.Add(ld);
                         listBox1.ItemsSource = logFileData;
                         listBox1.DisplayMemberPath = "userName";

@@ -2740,10 +2740,7 @@ namespace galmeTec
                                     site_count++;
                                 }
                             }
-                            foreach (headerData tempHeader in tempLogFile.headers)
-                                foreach (testData3 tempTest in tempHeader.testdata)
-                                    if (tempTest.index < tempLogFile.pdata.Count)
-                                        tempLogFile.pdata[(int)tempTest.index].tCount++;         // used to filter parts without any tests due to filter, etc
+                            countTests(tempLogFile);
                         }
 
                         if (tempLogFile.userName == null)
