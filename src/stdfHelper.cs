@@ -31,7 +31,7 @@ namespace galmeTec
             fs = _fs;
         }
 
-        // writer, CPU_TYPE 2 (little endian)
+        // writer, in the byte order of the FAR's CPU_TYPE (2, little endian, until a FAR is written)
         public stdfHelper(Stream _fs, SHARE_MODE mode)
         {
             fs = _fs;
@@ -409,6 +409,7 @@ namespace galmeTec
 
         public void write_record(stdf_record_FAR r)
         {
+            bigEndian = r.cpu_type == 1;
             w(r.cpu_type, 1);
             w(r.stdf_ver, 1);
             flush(0, 10);
@@ -489,11 +490,11 @@ namespace galmeTec
             return t > epoch ? (ulong)(t - epoch).TotalSeconds : 0;
         }
 
-        // little endian field of n bytes
+        // field of n bytes in the file's byte order
         private void w(ulong v, int n)
         {
             for (int i = 0; i < n; i++)
-                body.WriteByte((byte)(v >> (8 * i)));
+                body.WriteByte((byte)(v >> (8 * (bigEndian ? n - 1 - i : i))));
         }
 
         private void wr4(float f)
@@ -514,7 +515,7 @@ namespace galmeTec
         private void flush(byte typ, byte sub)
         {
             int len = (int)body.Length;
-            fs.Write(new byte[] { (byte)len, (byte)(len >> 8), typ, sub }, 0, 4);
+            fs.Write(bigEndian ? new byte[] { (byte)(len >> 8), (byte)len, typ, sub } : new byte[] { (byte)len, (byte)(len >> 8), typ, sub }, 0, 4);
             body.WriteTo(fs);
             body.SetLength(0);
         }

@@ -73,5 +73,22 @@ namespace galmeTec.Tests
             Assert.Equal("ALARM", failed.testAlarm);
             Assert.Equal(10.2f, ld.headers[9].testdata[1].value, 4);
         }
+
+        [Fact]
+        public void ShortRecordsTakeTheirDefaults()
+        {
+            // 125 and 140 as the program's own log writer gives them, a test record without a lower limit
+            string log = "125,P,\"\",\"\",\"\",\n140,1,\"myprog\"\n10,1,3,1.5\n100,1,\"\",\"P\",1.2\n130,1\n";
+            logData ld = new logData();
+            new eagleLogHelper(new MemoryStream(Encoding.UTF8.GetBytes(log))).parse_file(ref ld);
+
+            Assert.Equal("myprog", ld.rec140[0].dataFileName);
+            Assert.Equal("", ld.rec140[0].product);
+            Assert.Equal(1.5, ld.headers[0].ulim, 5);
+            Assert.True(double.IsNegativeInfinity(ld.headers[0].llim));
+            Assert.Equal("", ld.headers[0].units);
+            Assert.Single(ld.headers[0].testdata);
+            Assert.Single(ld.pdata);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Xunit;
 
 namespace galmeTec.Tests
@@ -60,6 +61,26 @@ namespace galmeTec.Tests
             Assert.Equal(3, ld.headers[0].testdata.Count);
             Assert.False(ld.headers[0].testdata[0].testFiltered);
             Assert.Equal(2u, ld.headers[0].testdata[2].index);
+        }
+
+        [Fact]
+        public void SortOrdersPointsCellsAndPairsByKey()
+        {
+            List<twoPointData> tp = new List<twoPointData>();
+            List<cellData> cd = new List<cellData>();
+            List<pairData> pd = new List<pairData>();
+            foreach (int k in new int[] { 3, 1, 2, 1 })
+            {
+                tp.Add(new twoPointData { dev = k });
+                cd.Add(new cellData { index = (uint)k });
+                pd.Add(new pairData { key = k * 0.5 });
+            }
+            tp.Sort();
+            cd.Sort();
+            pd.Sort();
+            Assert.Equal(new int[] { 1, 1, 2, 3 }, tp.ConvertAll(t => t.dev));
+            Assert.Equal(new uint[] { 1, 1, 2, 3 }, cd.ConvertAll(c => c.index));
+            Assert.Equal(new double[] { 0.5, 0.5, 1, 1.5 }, pd.ConvertAll(p => p.key));
         }
     }
 }

@@ -174,6 +174,30 @@ namespace galmeTec.Tests
         }
 
         [Fact]
+        public void writesInTheFarsByteOrder()
+        {
+            MemoryStream ms = new MemoryStream();
+            stdfHelper sh = new stdfHelper(ms, stdfHelper.SHARE_MODE.R_SHARE);
+            stdf_record_FAR far = default(stdf_record_FAR);
+            far.cpu_type = 1;
+            far.stdf_ver = 4;
+            sh.write_record(far);
+            stdf_record_PTR p = new stdf_record_PTR();
+            p.test_num = 300;
+            p.result = 2.5f;
+            sh.write_record(p);
+
+            ms.Position = 0;
+            stdfHelper rd = new stdfHelper(ms);
+            Assert.Equal(1, rd.get_record().far.cpu_type);
+            stdf_record r = rd.get_record();
+            Assert.Equal(18, r.record_type);
+            Assert.Equal(300UL, r.ptr.test_num);
+            Assert.Equal(2.5f, r.ptr.result);
+            Assert.False(rd.get_record().valid);
+        }
+
+        [Fact]
         public void truncatedFileEndsInvalid()
         {
             byte[] all = handFile();

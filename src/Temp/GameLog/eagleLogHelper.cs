@@ -78,6 +78,8 @@ namespace galmeTec
                 line = line.Replace("\"", "");
 
                 field = line.Split(',');
+                // missing trailing fields read as null, so their defaults apply
+                Array.Resize(ref field, Math.Max(field.Length, 11));
 
                 recType = Convert.ToInt32(field[0]);
 
@@ -417,7 +419,7 @@ namespace galmeTec
                         }
                         else
                         {
-                            lr.lr10.ulim = float.NegativeInfinity;
+                            lr.lr10.llim = float.NegativeInfinity;
                         }
 
                         // field number 5

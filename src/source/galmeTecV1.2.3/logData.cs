@@ -181,7 +181,7 @@ namespace galmeTec
             {
                 rtn = 0;
             }
-            else { rtn = -1; }
+            else { rtn = this.dev.CompareTo(tp.dev); }
             return rtn;
         }
 
@@ -202,7 +202,7 @@ namespace galmeTec
             {
                 rtn = 0;
             }
-            else { rtn = -1; }
+            else { rtn = this.index.CompareTo(tp.index); }
             return rtn;
         }
 
@@ -222,7 +222,7 @@ namespace galmeTec
             {
                 rtn = 0;
             }
-            else { rtn = -1; }
+            else { rtn = this.key.CompareTo(tp.key); }
             return rtn;
         }
 
