@@ -253,7 +253,8 @@ namespace galmeTec
                     atw.TB_units.Text = ((headerData)testSelDataGrid.SelectedItem).units;
 
                    
-                    atw.ShowDialog();
+                    if (atw.ShowDialog() != true)
+                        return;
                     int selAction = atw.CB_action.SelectedIndex;
                     double factor = (double)atw.UD_factor.Value;
 

@@ -12,7 +12,7 @@ namespace galmeTec
 
         private void button1_Click(object sender, RoutedEventArgs e)
         {
-            this.Close();
+            this.DialogResult = true;
         }
     }
 }
