@@ -28,6 +28,7 @@ namespace galmeTec
         int caller;
         public string filename;
         private logData ld = new logData();
+        busyWindow bw;
         public saveAdv()
         {
             caller = 0;
@@ -176,7 +177,7 @@ namespace galmeTec
             {
                 selFilename = fileNameTB.Text;
                 filetype = fileTypeCB.SelectedIndex;
-                busyWindow bw = new busyWindow();
+                bw = new busyWindow();
                 bw.Background = this.Background;
                 bw.Show();
                 bw.richTextBox2.AppendText(System.IO.Path.GetFileName(ld.logFileName));
@@ -218,7 +219,7 @@ namespace galmeTec
                 {
                     fstream = new FileStream(selFilename, FileMode.Create);
                     StreamWriter outFileStream = new StreamWriter(fstream);
-                    outFileStream.WriteLine("120,1,\"" + ld.testPlatform + "\",4,9,\"" + ld.lotID + "\",\"<not specified>\",\"\"," + ld.testStation + "\",\"" + ld.utilVersion + "\",\"" + ld.fileFormatRevision + "\",");
+                    outFileStream.WriteLine("120,1,\"" + ld.testPlatform + "\",4,9,\"" + ld.lotID + "\",\"<not specified>\",\"\",\"" + ld.testStation + "\",\"" + ld.utilVersion + "\",\"" + ld.fileFormatRevision + "\",");
                     outFileStream.WriteLine("125,P,\"\",\"\",\"\",");
                     outFileStream.WriteLine("140,1,\"" + ld.testName + "\"");
 
@@ -584,6 +585,7 @@ namespace galmeTec
                     catch (Exception exc)
                     {
                         MessageBox.Show(exc.Message, "File Error", MessageBoxButton.OK);
+                        bw.Close();
                         return;
                     }
 
@@ -740,9 +742,18 @@ namespace galmeTec
                // Save document 
                 if (filetype==0)
                 {
-                    fstream = new FileStream(filename, FileMode.Create);
+                    try
+                    {
+                        fstream = new FileStream(filename, FileMode.Create);
+                    }
+                    catch (Exception exc)
+                    {
+                        System.Windows.MessageBox.Show(exc.Message, "File Error", System.Windows.MessageBoxButton.OK);
+                        bw.Close();
+                        return;
+                    }
                     StreamWriter outFileStream = new StreamWriter(fstream);
-                    outFileStream.WriteLine("120,1,\"" + ld.testPlatform + "\",4,9,\"" + ld.lotID + "\",\"<not specified>\",\"\"," + ld.testStation + "\",\"" + ld.utilVersion + "\",\"" + ld.fileFormatRevision + "\",");
+                    outFileStream.WriteLine("120,1,\"" + ld.testPlatform + "\",4,9,\"" + ld.lotID + "\",\"<not specified>\",\"\",\"" + ld.testStation + "\",\"" + ld.utilVersion + "\",\"" + ld.fileFormatRevision + "\",");
                     outFileStream.WriteLine("125,P,\"\",\"\",\"\",");
                     outFileStream.WriteLine("140,1,\"" + ld.testName + "\"");
                     foreach (string s in ld.logHeaders)
@@ -861,7 +872,17 @@ namespace galmeTec
                 }
                 else if (filetype==1) //Used for .std_1 (STDF files)
                 {
-                    FileStream stream_ = new FileStream(filename, FileMode.Create);
+                    FileStream stream_ = null;
+                    try
+                    {
+                        stream_ = new FileStream(filename, FileMode.Create);
+                    }
+                    catch (Exception exc)
+                    {
+                        System.Windows.MessageBox.Show(exc.Message, "File Error", System.Windows.MessageBoxButton.OK);
+                        bw.Close();
+                        return;
+                    }
 
                     stdfHelper sh_ = new stdfHelper(stream_, stdfHelper.SHARE_MODE.R_SHARE);
 
@@ -1067,7 +1088,17 @@ namespace galmeTec
                 }
                 else if (filetype==2)
                 {
-                    StreamWriter outputFile = new StreamWriter(filename);
+                    StreamWriter outputFile = null;
+                    try
+                    {
+                        outputFile = new StreamWriter(filename);
+                    }
+                    catch (Exception exc)
+                    {
+                        System.Windows.MessageBox.Show(exc.Message, "File Error", System.Windows.MessageBoxButton.OK);
+                        bw.Close();
+                        return;
+                    }
 
                     string testInfoMainTest = "MainTest #,SubTest #,Name,Units,llim,ulim,";
                     string testInfoSubTest = ",,,,,,";
@@ -1075,7 +1106,7 @@ namespace galmeTec
                     foreach(partData pd in partsToSave)
                     {
                         bool chkP = false;
-                        if (saveAllParts_RB.IsChecked == true || radioButton6.IsChecked == true)
+                        if (saveAllParts_RB.IsChecked == true || radioButton6.IsChecked == true || radioButton1.IsChecked == true || radioButton2.IsChecked == true || radioButton3.IsChecked == true)
                             chkP = true;
                         else if (radioButton4.IsChecked == true&&pd.filtered)
                             chkP = true;
@@ -1124,7 +1155,7 @@ namespace galmeTec
                         foreach (partData pd in partsToSave)
                         {
                             List<float> tdPass = new List<float>();
-                            if (saveAllParts_RB.IsChecked == true || radioButton6.IsChecked == true)
+                            if (saveAllParts_RB.IsChecked == true || radioButton6.IsChecked == true || radioButton1.IsChecked == true || radioButton2.IsChecked == true || radioButton3.IsChecked == true)
                                 tdPass = (from part in hd.testdata where part.index == pd.index select part.value).ToList();
                             else if (radioButton4.IsChecked == true)
                                 tdPass = (from part in hd.testdata where (part.index == pd.index && part.partFiltered) select part.value).ToList();
@@ -1319,7 +1350,7 @@ namespace galmeTec
                         }
                         catch (Exception)
                         {
-                            rowData[r, 0] = (double)0.0;
+                            rowData[r, 1] = (double)0.0;
                         }
                     }
 
@@ -1443,6 +1474,7 @@ namespace galmeTec
                     catch (Exception exc)
                     {
                         System.Windows.MessageBox.Show(exc.Message, "File Error", System.Windows.MessageBoxButton.OK);
+                        bw.Close();
                         return;
                     }
 
@@ -1486,6 +1518,7 @@ namespace galmeTec
                     catch (Exception exc)
                     {
                         System.Windows.MessageBox.Show(exc.Message, "File Error", System.Windows.MessageBoxButton.OK);
+                        bw.Close();
                         return;
                     }
 
@@ -1652,7 +1685,12 @@ namespace galmeTec
                 fileTypeCB.SelectedIndex = dlg.FilterIndex - 1;
                 saveFile(dlg.FileName);
             }
-            catch (Exception) { }
+            catch (Exception exc)
+            {
+                if (bw != null && bw.IsVisible)
+                    bw.Close();
+                MessageBox.Show(exc.Message, "File Error", MessageBoxButton.OK);
+            }
 
         }
     }

@@ -106,7 +106,8 @@ namespace galmeTec
         {
             System.Windows.Forms.FolderBrowserDialog fBrowserDialog1 = new System.Windows.Forms.FolderBrowserDialog();
 
-            fBrowserDialog1.ShowDialog();
+            if (fBrowserDialog1.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                return;
             this.outputFolderTB.Text = fBrowserDialog1.SelectedPath;
             outputFolder = fBrowserDialog1.SelectedPath;
         }

@@ -43,7 +43,7 @@ namespace galmeTec
 
                     if (excelExportStage == 0)
                     {
-                        swr.WriteLine("120,1,\"" + ld.testPlatform + "\",4,9,\"" + ld.lotID + "\",\"<not specified>\",\"\"," + ld.testStation + "\",\"" + ld.utilVersion + "\",\"" + ld.fileFormatRevision + "\",");
+                        swr.WriteLine("120,1,\"" + ld.testPlatform + "\",4,9,\"" + ld.lotID + "\",\"<not specified>\",\"\",\"" + ld.testStation + "\",\"" + ld.utilVersion + "\",\"" + ld.fileFormatRevision + "\",");
                         swr.WriteLine("125,P,\"\",\"\",\"\",");
                         swr.WriteLine("140,1,\"" + ld.testName + "\"");
 
@@ -135,7 +135,7 @@ namespace galmeTec
 
                         foreach (headerData hd in ldItem.headers)
                         {
-                            ld.headers.Add(hd);
+                            ld.headers.Add(new headerData(hd) { testdata = new List<testData3>() });
                         }
                     }
 
@@ -349,7 +349,7 @@ namespace galmeTec
                         strw.Write(hd.res_scale);
                         strw.Write(hd.tnumIndex);
                         strw.Write(hd.vrLo);
-                        strw.Write(hd.vrLo);
+                        strw.Write(hd.vrHi);
                         strw.Write(hd.filtered);
                         strw.Write(hd.tDesc);
 
@@ -611,7 +611,7 @@ namespace galmeTec
                             hd.res_scale = strr.ReadDouble();
                             hd.tnumIndex = strr.ReadInt32();
                             hd.vrLo = strr.ReadDouble();
-                            hd.vrLo = strr.ReadDouble();
+                            hd.vrHi = strr.ReadDouble();
                             hd.filtered = strr.ReadBoolean();
                             hd.tDesc = strr.ReadString();
 
