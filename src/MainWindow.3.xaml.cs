@@ -138,6 +138,7 @@ namespace galmeTec
                     //Save as file
 
                     oWB.Close(true, saveFile1.FileName, oMissing);
+                    ((dynamic)oXL).Quit();
                 }
 
             }
@@ -625,6 +626,7 @@ namespace galmeTec
 
             
             logData selLot = listBox1.SelectedItem as logData;
+            if (selLot == null) return;
           
             logData newLf = new logData(selLot);
 

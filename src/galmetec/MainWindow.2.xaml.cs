@@ -25,6 +25,7 @@ namespace galmeTec
 
                 LineSeries ls = sender as LineSeries;
                 chartData selectedPoint = ls.SelectedItem as chartData;
+                if (selectedPoint == null) return;
 
                 dw.chData.deviceNum = selectedPoint.deviceNum;
                 dw.chData.value = selectedPoint.value;
@@ -85,6 +86,7 @@ namespace galmeTec
         {
             ScatterSeries ss = sender as ScatterSeries;
             chartData selectedPoint = ss.SelectedItem as chartData;
+            if (selectedPoint == null) return;
             dw.chData.deviceNum = selectedPoint.deviceNum;
             dw.chData.value = selectedPoint.value;
 
@@ -196,16 +198,16 @@ namespace galmeTec
 
         private void LogFileSaveAs(object sender, System.Windows.RoutedEventArgs e)
         {
-            Stream stream;
             int filetype = 0;
             SaveFileDialog savedlg = new SaveFileDialog();
             logData currentlog = (logData)listBox1.SelectedItem;
+            if (currentlog == null) return;
             savedlg.DefaultExt = "*.log";
             savedlg.Filter = "Eagle Log File (*.log)|*.log|TXT File|*.txt";
             savedlg.FileName = "log1.log";
             if (savedlg.ShowDialog() == true)
             {
-                stream = savedlg.OpenFile();
+                using Stream stream = savedlg.OpenFile();
                 if (Path.GetExtension(savedlg.FileName) == ".log")
                     filetype = 0;
                 else if (Path.GetExtension(savedlg.FileName) == ".txt")
@@ -217,7 +219,7 @@ namespace galmeTec
                 {
                     string pdataStr;
                     StreamWriter sw1 = new StreamWriter(stream);
-                    sw1.WriteLine("120,1,\"" + currentlog.testPlatform + "\",4,9,\"\",\"<not specified>\",\"\"," + currentlog.testStation + "\",\"" + currentlog.utilVersion + "\",\"" + currentlog.fileFormatRevision + "\",");
+                    sw1.WriteLine("120,1,\"" + currentlog.testPlatform + "\",4,9,\"\",\"<not specified>\",\"\",\"" + currentlog.testStation + "\",\"" + currentlog.utilVersion + "\",\"" + currentlog.fileFormatRevision + "\",");
                     sw1.WriteLine("125,P,\"\",\"\",\"\",");
                     sw1.WriteLine("140,1,\"" + currentlog.testName + "\"");
                     foreach (headerData hd in currentlog.headers)
@@ -263,6 +265,7 @@ namespace galmeTec
                         pdataStr = hd.tnum + "," + hd.tName + "," + hd.units + "," + hd.llim + "," + hd.ulim;
                         foreach (partData pd1 in currentlog.pdata)
                         {
+                            if (pd1.deviceNum < 0) continue;
                             List<float> tds = new List<float>();
                             tds = hd.testdata.Where(part => part.index == pd1.index).Select(part => part.value).ToList();
                             if (tds.Count > 0)

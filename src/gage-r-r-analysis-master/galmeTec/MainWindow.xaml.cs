@@ -27,6 +27,8 @@ namespace galmeTec
       string str = gageFilterTB.Text;
 
       gstats digitalTest = (gstats)item;
+      if (gageFilterACB.Text != "=" && !float.TryParse(str, out _))
+        return true;
 
       if (str.Length > 0)
       {
@@ -450,6 +452,7 @@ namespace galmeTec
       Stream s = Stream.Null;
       SaveFileDialog sfd = new SaveFileDialog();
       logData dl = (logData)listBox1.SelectedItem;
+      if (dl == null) return;
 
       sfd.DefaultExt = "*.csv";
       sfd.Filter = "Comma Separated Values (*.csv)|*.csv|Datalog text (*.txt)|*.txt";
@@ -782,6 +785,7 @@ namespace galmeTec
           }
           catch (Exception xe)
           {
+            fs = null;
             MessageBox.Show(xe.Message, "Error creating file", MessageBoxButton.OK);
           }
 

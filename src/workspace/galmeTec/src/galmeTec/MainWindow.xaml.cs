@@ -104,7 +104,7 @@ namespace galmeTec
                             sa.count = values.Count();
                             sa.fails = fails;
                             sa.pctFails = ((double)(sa.fails) / sa.count) * 100.0;
-                            sa.totalPctFails = ((double)(sa.fails) / (double)(values.Count)) * 100.0;  
+                            sa.totalPctFails = ((double)(sa.fails) / (double)(ld.pdata.Count((partData p) => { return !p.filtered; }))) * 100.0;  
 
                             List<double> LHS = new List<double>();
                             foreach (float f in values)
@@ -619,11 +619,11 @@ namespace galmeTec
 
         private void MenuItem_Click_4(object sender, RoutedEventArgs e)
         {
-            Stream str;
             int fmtIndex = 0;
 
             SaveFileDialog save = new SaveFileDialog();
             logData ld = (logData)listBox1.SelectedItem;
+            if (ld == null) return;
 
             save.DefaultExt = "*.log";
             save.Filter = "Eagle Log File (*.log)|*.log|TXT File|*.txt";
@@ -631,7 +631,7 @@ namespace galmeTec
 
             if (save.ShowDialog() == true)
             {
-                str = save.OpenFile();
+                using Stream str = save.OpenFile();
 
                 if (System.IO.Path.GetExtension(save.FileName) == ".log")
                 {
@@ -649,7 +649,7 @@ namespace galmeTec
                 if (fmtIndex == 0)
                 {
                     StreamWriter sw = new StreamWriter(str);
-                    sw.WriteLine("120,1,\"" + ld.testPlatform + "\",4,9,\"\",\"<not specified>\",\"\"," + ld.testStation + "\",\"" + ld.utilVersion + "\",\"" + ld.fileFormatRevision + "\",");
+                    sw.WriteLine("120,1,\"" + ld.testPlatform + "\",4,9,\"\",\"<not specified>\",\"\",\"" + ld.testStation + "\",\"" + ld.utilVersion + "\",\"" + ld.fileFormatRevision + "\",");
                     sw.WriteLine("125,P,\"\",\"\",\"\",");
                     sw.WriteLine("140,1,\"" + ld.testName + "\"");
 
@@ -704,6 +704,7 @@ namespace galmeTec
                         temp = hd.tnum + "," + hd.tName + "," + hd.units + "," + hd.llim + "," + hd.ulim;
                         foreach (partData pd1 in selDataGrid.SelectedItems)
                         {
+                            if (pd1.deviceNum < 0) continue;
                             List<float> vals = new List<float>();
 
                             vals = hd.testdata.Where((testData3 part) => { return part.index == pd1.index; }).Select((testData3 part) => { return part.value; }).ToList();
