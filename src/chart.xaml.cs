@@ -132,6 +132,7 @@ namespace galmeTec
             if (listBox1.SelectedItems.Count > 0) {
                 LineSeries l = (sender as LineSeries);
                 chartData cd = l.SelectedItem as chartData;
+                if (cd == null) return;
 
                 dw.chData.deviceNum = cd.deviceNum;
                 dw.chData.value = cd.value;
@@ -178,6 +179,7 @@ namespace galmeTec
         private void scatterseries_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e) {
             ScatterSeries l = (sender as ScatterSeries);
             chartData cd = l.SelectedItem as chartData;
+            if (cd == null) return;
 
             dw.chData.deviceNum = cd.deviceNum;
             dw.chData.value = cd.value;

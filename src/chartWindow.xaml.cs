@@ -98,7 +98,7 @@ namespace galmeTec
 
             maxDataPoints = Convert.ToInt32(UD_maxDataPoints.Value);
 
-            if (testSelDataGrid.Items.Count > 0)
+            if (testSelDataGrid.Items.Count > 0 && listBox1.SelectedItems.Count > 0)
             {
                 if (zoomToLimits)
                 {
@@ -110,6 +110,8 @@ namespace galmeTec
                     numBins /= (testSelDataGrid.Items.Count);
                     numBins /= (listBox1.SelectedItems.Count);
                 }
+                if (numBins < 1)
+                    numBins = 1;
             }
             else
             {
@@ -358,7 +360,7 @@ namespace galmeTec
                                             td2.pindex = ld.pdata[(int)d.index].index;
                                             td2.lindex = (uint)ld.id;
                                             td2.hindex = (uint)htemp.index;
-                                            if (ld.userName.Count() > 0)
+                                            if (!string.IsNullOrEmpty(ld.userName))
                                                 td2.lfile = ld.userName;
                                             else
                                                 td2.lfile = ld.logFileName;
@@ -1544,13 +1546,13 @@ namespace galmeTec
                                 if (xData.Count > 0)
                                 {
                                     stats temp = new stats();
-                                    temp.mean = xData.Average();
-                                    temp.min = xData.Min();
-                                    temp.max = xData.Max();
+                                    temp.mean = yData1.Average();
+                                    temp.min = yData1.Min();
+                                    temp.max = yData1.Max();
                                     temp.range = temp.max - temp.min;
-                                    temp.count = xData.Count();
+                                    temp.count = yData1.Count();
                                     List<double> sumList = new List<double>();
-                                    foreach (int num in xData)
+                                    foreach (float num in yData1)
                                     {
                                         sumList.Add(Math.Pow(num - temp.mean, 2));
                                         cSum = cSum + sumList[sumList.Count - 1];
@@ -1691,7 +1693,7 @@ namespace galmeTec
                                 lx.TitleStyle = sXTitle;
 
                                 Style sXLabel = new Style(typeof(AxisLabel));
-                                if ((test[0].max > 1000) || (test[0].min < -1000))
+                                if ((xData.Max() > 1000) || (xData.Min() < -1000))
                                     sXLabel.Setters.Add(new Setter(AxisLabel.StringFormatProperty, "{0:E2}"));
                                 else
                                     sXLabel.Setters.Add(new Setter(AxisLabel.StringFormatProperty, "{0:0.000#}"));

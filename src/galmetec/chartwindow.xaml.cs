@@ -56,7 +56,7 @@ namespace galmeTec
             //////////////// new code for updating chart display ///////////////////////////
             this.Cursor = Cursors.Wait;
             // if zoom to limits is set, then update the axes to use the test limits as the axis range
-            if (zoomToLimits)
+            if (zoomToLimits && testSelDataGrid.Items.Count > 0)
             {
                 // get the axis min and max for this test
                 headerData hdata;
