@@ -227,17 +227,20 @@ namespace galmeTec
                         int index = 1;
                         foreach (headerData hd in ld.headers)
                         {
+                            id = offset;
+                            index = 1;
                             int idd = 0;
                             foreach (testData3 td in hd.testdata)
                             {
+                                td.partFiltered = true;
                                 if (index == id)
                                 {
-                                    td.partFiltered = true;
+                                    td.partFiltered = false;
                                     id = id + n;
                                 }
                                 idd++;
+                                index++;
                             }
-                            index++;
                         }
 
                         id = offset;

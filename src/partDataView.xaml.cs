@@ -60,6 +60,9 @@ namespace galmeTec
 
                 label7.Content = "Bin : " + pd.bin;
 
+                if (selectedLogData == null)
+                    return;
+
                 label8.Content = "Log Name : " + selectedLogData.userName;
 
                 if (pd.result == "P")

@@ -40,6 +40,7 @@ namespace galmeTec
         
         public dataWindow(chartData _chData)
         {
+            InitializeComponent();
             chData = new chartData();
             chData.dev = _chData.dev;
             chData.deviceNum = _chData.deviceNum;
@@ -117,6 +118,8 @@ namespace galmeTec
                 //Find log file
 
                 lfd = getLogFile(lfIndex);
+                if (lfd == null)
+                    return;
 
                 try
                 {
@@ -221,7 +224,8 @@ namespace galmeTec
                 //Find log file
 
                 lfd = getLogFile(lfIndex);
-                
+                if (lfd == null)
+                    return;
 
                 try
                 {

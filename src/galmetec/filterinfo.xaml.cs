@@ -26,12 +26,11 @@ namespace galmeTec
 
         public void updateDisplay()
         {
+            FlowDocument flowDoc = new FlowDocument();
+            flowDoc.FontFamily = new System.Windows.Media.FontFamily("Garamond");
+            flowDoc.FontSize = 14;
             foreach (logData derp in listBox1.SelectedItems)
             {
-                FlowDocument flowDoc = new FlowDocument();
-                flowDoc.FontFamily = new System.Windows.Media.FontFamily("Garamond");
-                flowDoc.FontSize = 14;
-
                 Paragraph header = new Paragraph();
                 header.Inlines.Add(new Run("\n" + "File Name : " + derp.logFileName + "\n"));
                 header.Inlines.Add(new Run("----------------------------------------------------------------------------------" + "\n"));
@@ -81,8 +80,8 @@ namespace galmeTec
                 flowDoc.Blocks.Add(partInfoParagraph);
                 flowDoc.Blocks.Add(testInfoParagraph);
                 flowDoc.Blocks.Add(filteredResultsParagraph);
-                filterInfoViewer.Document = flowDoc;
             }
+            filterInfoViewer.Document = flowDoc;
         }
 
         private void button1_Click(object sender, RoutedEventArgs e)
