@@ -303,7 +303,7 @@ namespace galmeTec
                 {
                     columnData cArray = new columnData();
                     
-                    if (parameterint < colArray.Count-1)
+                    if (parameterint < colArray.Count)
                         cArray = colArray[parameterint];
                     else
                         return new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.White);

@@ -420,7 +420,7 @@ namespace galmeTec
                 
                 foreach (double wv in wvalue)
                 {
-                    if ((rd.value >= wv) && (rd.value < (wv + step_locator)))
+                    if ((rd.value >= wv) && (rd.value < (wv + step_binwidth) || index == cb - 1))
                     {
                         c = wColor[index];
                     }

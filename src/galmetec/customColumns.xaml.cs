@@ -179,7 +179,7 @@ namespace galmeTec
                 do
                 {
                     line = sr.ReadLine();
-                    if (string.IsNullOrEmpty(line))
+                    if (string.IsNullOrEmpty(line) || line.Contains("[STATS_VIEW_SECTION]"))
                         break;
                     linesList.Add(line);
                 } while (!line.Contains("[STATS_VIEW_SECTION]"));
@@ -191,7 +191,7 @@ namespace galmeTec
                     if (line.Contains("[STATS_VIEW_SECTION]"))
                     {
                         line = sr.ReadLine();
-                        while (line.Contains("[START_CUSTOM_VIEW]"))
+                        while (line != null && line.Contains("[START_CUSTOM_VIEW]"))
                         {
 
                             stats_view view = new stats_view();
@@ -199,10 +199,11 @@ namespace galmeTec
                             do
                             {
                                 view.name = sr.ReadLine();
-                                do
+                                line = sr.ReadLine();
+                                while (!line.Contains("[END_CUSTOM_VIEW]"))
                                 {
                                     statOptionsStruct sos = new statOptionsStruct();
-                                    sos.name = sr.ReadLine();
+                                    sos.name = line;
                                     line = sr.ReadLine();
                                     if (line.ToLower().Contains("true"))
                                         sos.visible = true;
@@ -210,9 +211,11 @@ namespace galmeTec
                                         sos.visible = false;
                                     sos.format = sr.ReadLine();
                                     view.statOptions.Add(sos);
-                                } while (!line.Contains("[END_CUSTOM_VIEW]"));
+                                    line = sr.ReadLine();
+                                }
                                 stv.Add(view);
                             } while (!line.Contains("[END_CUSTOM_VIEW]"));
+                            line = sr.ReadLine();
 
                         }
 
@@ -276,10 +279,13 @@ namespace galmeTec
         private void dataGrid1_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ckeys.Clear();
-            foreach (colorKey c in ((columnData)dataGrid1.SelectedItem).ckey)
+            if (dataGrid1.SelectedItem != null)
             {
-                colorKey co = c;
-                ckeys.Add(co);
+                foreach (colorKey c in ((columnData)dataGrid1.SelectedItem).ckey)
+                {
+                    colorKey co = c;
+                    ckeys.Add(co);
+                }
             }
             dataGrid2.ItemsSource = ckeys;
             dataGrid2.Items.Refresh();
@@ -288,6 +294,7 @@ namespace galmeTec
 
         private void button6_Click(object sender, RoutedEventArgs e)
         {
+            if (doubleUpDown1.Value == null) return;
             colorKey ck = new colorKey();
             ck.value = (double)doubleUpDown1.Value;
             ck.color = new SolidColorBrush(colorPicker1.SelectedColor);
@@ -335,6 +342,7 @@ namespace galmeTec
 
             DataGrid dg = ((App)Application.Current).rrDataGrid;
 
+            if (dataGrid1.SelectedItem == null) return;
             string t = ((columnData)dataGrid1.SelectedItem).header;
             List<double> values = new List<double>();
 
@@ -400,6 +408,7 @@ namespace galmeTec
                         temp.Add(tval);
                     }
                 }
+                if (temp.Count == 0) return;
                 vmin = temp.Min();
                 vmax = temp.Max();
                 vrange = vmax - vmin;
@@ -423,7 +432,7 @@ namespace galmeTec
 
         private void button7_Click(object sender, RoutedEventArgs e)
         {
-            if (dataGrid2.SelectedItem != null)
+            if (dataGrid2.SelectedItem != null && doubleUpDown1.Value != null)
             {
                 ((colorKey)dataGrid2.SelectedItem).value = (double)doubleUpDown1.Value;
                 ((colorKey)dataGrid2.SelectedItem).color = new SolidColorBrush(colorPicker1.SelectedColor);

@@ -99,10 +99,13 @@ namespace galmeTec
         private void dataGrid1_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ckeys.Clear();
-            foreach (colorKey key in ((columnData)dataGrid1.SelectedItem).ckey)
+            if (dataGrid1.SelectedItem != null)
             {
-                colorKey k = key;
-                ckeys.Add(k);
+                foreach (colorKey key in ((columnData)dataGrid1.SelectedItem).ckey)
+                {
+                    colorKey k = key;
+                    ckeys.Add(k);
+                }
             }
             dataGrid2.ItemsSource = ckeys;
             dataGrid2.Items.Refresh();
@@ -129,6 +132,7 @@ namespace galmeTec
 
         private void button6_Click(object sender, RoutedEventArgs e)
         {
+            if (doubleUpDown1.Value == null) return;
             colorKey ck = new colorKey();
             ck.value = (double)doubleUpDown1.Value;
             ck.color = new SolidColorBrush(colorPicker1.SelectedColor);
@@ -144,7 +148,7 @@ namespace galmeTec
 
         private void button7_Click(object sender, RoutedEventArgs e)
         {
-            if (dataGrid2.SelectedItem != null)
+            if (dataGrid2.SelectedItem != null && doubleUpDown1.Value != null)
             {
                 ((colorKey)dataGrid2.SelectedItem).value = (double)doubleUpDown1.Value;
                 ((colorKey)dataGrid2.SelectedItem).color = new SolidColorBrush(colorPicker1.SelectedColor);
@@ -172,6 +176,7 @@ namespace galmeTec
             int i = (int)integerUpDown1.Value;
             App app = (App)Application.Current;
             System.Windows.Controls.DataGrid gi = app.vrDataGrid;
+            if (dataGrid1.SelectedItem == null) return;
             string h = ((columnData)dataGrid1.SelectedItem).header;
 
             List<double> values = new List<double>();
@@ -226,6 +231,7 @@ namespace galmeTec
                         v1.Add(d);
                     }
                 }
+                if (v1.Count == 0) return;
                 min = v1.Min();
                 max = v1.Max();
                 delta = max - min;
@@ -292,6 +298,7 @@ namespace galmeTec
             int i = (int)integerUpDown1.Value;
             App app = (App)Application.Current;
             System.Windows.Controls.DataGrid gi = app.vrDataGrid;
+            if (dataGrid1.SelectedItem == null) return;
             string h = ((columnData)dataGrid1.SelectedItem).header;
 
             List<double> values = new List<double>();
@@ -346,6 +353,7 @@ namespace galmeTec
                         v1.Add(d);
                     }
                 }
+                if (v1.Count == 0) return;
                 min = v1.Min();
                 max = v1.Max();
                 delta = max - min;

@@ -466,10 +466,10 @@ namespace galmeTec
                 double binInterval = (Double)sbListBin.Count / bins;
 
                 //draw text and color
-                for (int i = 0; i < max; i++)
+                for (int i = min - 1; i < max; i++)
                 {
                     waferLegend wfl = new waferLegend();
-                    Int32 t = Convert.ToInt32(Math.Round(i * binInterval));
+                    Int32 t = Convert.ToInt32(Math.Round((i - min + 1) * binInterval));
                     colorB.Add(sbListBin[t]);
 
                     //add numbers to bin
@@ -679,7 +679,7 @@ namespace galmeTec
                 int j = 0;
                 foreach (Double work in td2p)
                 {//work
-                    if (wd2.value >= work && wd2.value < work + yUnit)
+                    if (wd2.value >= work && (wd2.value < work + yUnit || j == partitions - 1))
                     {//found
                         legend = td2c[j];
                     }
@@ -855,7 +855,7 @@ namespace galmeTec
                 int j = 0;
                 foreach (Double work in td2p)
                 {//work
-                    if (wd2.value >= work && wd2.value < work + zUnit)
+                    if (wd2.value >= work && (wd2.value < work + yUnit || j == partitions - 1))
                     {//found
                         legend = td2c[j];
                     }

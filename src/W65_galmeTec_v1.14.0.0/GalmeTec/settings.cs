@@ -54,8 +54,9 @@ namespace galmeTec
 
         private void button2_Click(object sender, RoutedEventArgs e)
         {
-            PropertyInfo colorProp = typeof(Brushes).GetProperty(comboBox1.Text);
-            Application.Current.MainWindow.Background = (Brush)colorProp.GetValue(null, null);
+            PropertyInfo colorProp = typeof(FontWeights).GetProperty(comboBox1.Text);
+            if (colorProp == null) return;
+            Application.Current.MainWindow.FontWeight = (FontWeight)colorProp.GetValue(null, null);
 
         }
 
