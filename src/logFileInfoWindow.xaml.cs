@@ -45,6 +45,7 @@ namespace galmeTec
 
             if (ld != null)
             {
+                int partCount = ld.pdata.Count(part => part.filtered == false);
                 foreach (headerData hd in ld.headers)
                 {
                     int fails = 0;
@@ -104,7 +105,7 @@ namespace galmeTec
                         s.count = data.Count();
                         s.fails = fails;
                         s.pctFails = (double)s.fails / (double)s.count * 100;
-                        s.totalPctFails = (double)s.fails / (double)data.Count * 100;
+                        s.totalPctFails = (double)s.fails / (double)partCount * 100;
                         
                         List<double> a = new List<double>();
                         foreach (float d in data)

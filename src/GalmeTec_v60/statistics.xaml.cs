@@ -278,6 +278,11 @@ namespace galmeTec
                     {
                         mSqrs.Add(Math.Pow(d - gs.mean, 2));
                         meanSqsum = meanSqsum + mSqrs[mSqrs.Count - 1];
+
+                        if (d < llim || d > ulim)
+                        {
+                            fails++;
+                        }
                     }
 
                     gs.stdev = Math.Sqrt(meanSqsum / (mSqrs.Count() - 1));

@@ -353,6 +353,7 @@ namespace galmeTec
             hd.Clear();
             gt.Clear();
             gstats gst = (gstats)rrDataGrid.SelectedItem;
+            if (gst == null) return;
             List<int> tnums = new List<int>();
             List<headerData> ghd = new List<headerData>();
             ghd = ((logData)listBox1.SelectedItem).headers
@@ -372,6 +373,7 @@ namespace galmeTec
             hd.Clear();
             gt.Clear();
             gstats gst = (gstats)rrDataGrid.SelectedItem;
+            if (gst == null) return;
             List<int> tnums = new List<int>();
             List<headerData> ghd = new List<headerData>();
             ghd = ((logData)listBox1.SelectedItem).headers.Where(headers => gst.tNum == headers.tnum).ToList();

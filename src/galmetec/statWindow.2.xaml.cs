@@ -109,7 +109,7 @@ namespace galmeTec
 
             if (zoomToLimits)
             {
-                headerData h1 = (headerData)testSelDataGrid.Items[0];
+                headerData h1 = testSelDataGrid.Items.Count > 0 ? (headerData)testSelDataGrid.Items[0] : null;
                 if (h1 != null)
                 {
                     if (chartType == 4)
@@ -702,6 +702,8 @@ namespace galmeTec
         {
             statDataGrid_limitChanged = true;
             statDataGrid_cellEditing = false;
+            if (e.EditAction == DataGridEditAction.Cancel)
+                return;
            
             double lim = 0;
             int dataSetID = ((gstats)e.Row.Item).index;
@@ -756,9 +758,18 @@ namespace galmeTec
                     if (list.Count > 0)
                     {
                         list[0].ftHi = lim;
+                        list[0].vrHi = lim;
+                        list[0].qcHi = lim;
+                        list[0].ulim = lim;
                     }
                 }
-                this.dataGrid1.Items.Refresh();
+                try
+                {
+                    this.dataGrid1.Items.Refresh();
+                }
+                catch (Exception)
+                {
+                }
 
             }
         }

@@ -173,7 +173,14 @@ namespace galmeTec
                                     lx.Maximum = z_x1;
                                     ly.Minimum = null;
                                     ly.Maximum = null;
-
+                                    if (z_y1 < z_y2)
+                                    {
+                                        updateChartSel(chart1, false, z_x2, z_x1, z_y1, z_y2);
+                                    }
+                                    else
+                                    {
+                                        updateChartSel(chart1, false, z_x2, z_x1, z_y2, z_y1);
+                                    }
                                 }
 
                             }

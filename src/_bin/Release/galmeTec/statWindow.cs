@@ -53,13 +53,13 @@ namespace galmeTec
             chart1.Series.Clear();
 
             showXAxisGridlines = (bool)CB_showXAxisGridlines.IsChecked;
-            showXAxisGridlines = (bool)CB_showXAxisGridlines.IsChecked;
+            showYAxisGridlines = (bool)CB_showYAxisGridLines.IsChecked;
             showLimitsMarkers = (bool)CB_showLimitsMarkers.IsChecked;
             numBins = Convert.ToInt32(UD_numBins.Value);
             dpDynamic = (bool)RB_dynamicDataPoints.IsChecked;
             dpNever = (bool)RB_noDataPoints.IsChecked;
             maxDataPoints = Convert.ToInt32(UD_maxDataPoints.Value);
-            if (testSelDataGrid.Items.Count > 0)
+            if (testSelDataGrid.Items.Count > 0 && listBox1.SelectedItems.Count > 0)
             {
                 if (zoomToLimits) { numBins /= (testSelDataGrid.Items.Count); numBins /= (listBox1.SelectedItems.Count); }
                 else { numBins /= (testSelDataGrid.Items.Count); numBins /= listBox1.SelectedItems.Count; }
@@ -707,7 +707,7 @@ namespace galmeTec
                                             if (binRange == 0) binRange = 1;
                                             for (double ystats = (double)0.0; ystats < numBins; ystats = ystats + 1)
                                             {
-                                                binCounts.Add(tempMinVal + (binRange * ystats));
+                                                binCounts.Add(tempMinVal + (binRange * (ystats + 0.5)));
                                                 binCountsNum.Add(0);
                                             }
                                             for (int ps = 0; ps < newValues.Count(); ps++)
@@ -715,7 +715,7 @@ namespace galmeTec
                                                 double tempVal = newValues[ps];
                                                 for (int count = 0; count < numBins; count++)
                                                 {
-                                                    if (tempVal <= binCounts[count] + (0.5 * binRange) && tempVal > binCounts[count] - (0.5 * binRange))
+                                                    if ((tempVal <= binCounts[count] + (0.5 * binRange) || count == numBins - 1) && (tempVal > binCounts[count] - (0.5 * binRange) || count == 0))
                                                     {
                                                         binCountsNum[count]++;
                                                     }
@@ -958,8 +958,9 @@ namespace galmeTec
                                     if (testSelDataGrid.Items.Count > 1)
                                     {   //COMPARE TEST#.testdata TO TEST#.testdata => SELECT ONLY FIRST TWO TEST#
                                         
-                                        xAxisValues = ((headerData)testSelDataGrid.Items[0]).testdata.Where(values => (!ld.pdata[(int)values.index].filtered)).Select(values => values.value).ToList();
-                                        yAxisValues = ((headerData)testSelDataGrid.Items[testSelDataGrid.Items.Count - 1]).testdata.Where(values => (!ld.pdata[(int)values.index].filtered)).Select(values => values.value).ToList();
+                                        var pairs = ((headerData)testSelDataGrid.Items[0]).testdata.Where(values => (!ld.pdata[(int)values.index].filtered)).Join(((headerData)testSelDataGrid.Items[testSelDataGrid.Items.Count - 1]).testdata, values => values.index, values => values.index, (xv, yv) => new { xv, yv }).ToList();
+                                        xAxisValues = pairs.Select(values => values.xv.value).ToList();
+                                        yAxisValues = pairs.Select(values => values.yv.value).ToList();
                                     }
                                 }
                                 else if (listBox1.SelectedItems.Count > 1)
@@ -968,8 +969,9 @@ namespace galmeTec
                                     logData ld2 = (logData)listBox1.SelectedItems[listBox1.SelectedItems.Count - 1];
                                     //COMPARE TEST1.TESTDATA VS LASTLOG.TEST1.TESTDATA
                                     int lastIndex = ((headerData)testSelDataGrid.Items[testSelDataGrid.Items.Count - 1]).index;
-                                    xAxisValues = ld1.headers[lastIndex].testdata.Where(values => (!ld1.pdata[(int)values.index].filtered)).Select(values => values.value).ToList();
-                                    yAxisValues = ld2.headers[lastIndex].testdata.Where(values => (!ld2.pdata[(int)values.index].filtered)).Select(values => values.value).ToList();
+                                    var pairs = ld1.headers[lastIndex].testdata.Where(values => (!ld1.pdata[(int)values.index].filtered)).Join(ld2.headers[lastIndex].testdata.Where(values => (!ld2.pdata[(int)values.index].filtered)), values => ld1.pdata[(int)values.index].deviceNum, values => ld2.pdata[(int)values.index].deviceNum, (xv, yv) => new { xv, yv }).ToList();
+                                    xAxisValues = pairs.Select(values => values.xv.value).ToList();
+                                    yAxisValues = pairs.Select(values => values.yv.value).ToList();
                                 }
                             }
                             else
@@ -1182,9 +1184,10 @@ namespace galmeTec
                                         logData ld = (logData)listBox1.SelectedItem;
                                         if (testSelDataGrid.Items.Count > 1)
                                         {
-                                            deviceNum = ((headerData)testSelDataGrid.Items[0]).testdata.Where(values => (!ld.pdata[(int)values.index].filtered)).Select(values => (int)values.deviceNumber).ToList();
-                                            val1 = ((headerData)testSelDataGrid.Items[0]).testdata.Where(values => (!ld.pdata[(int)values.index].filtered)).Select(values => values.value).ToList();
-                                            val2 = ((headerData)testSelDataGrid.Items[testSelDataGrid.Items.Count - 1]).testdata.Where(values => (!ld.pdata[(int)values.index].filtered)).Select(values => values.value).ToList();
+                                            var pairs = ((headerData)testSelDataGrid.Items[0]).testdata.Where(values => (!ld.pdata[(int)values.index].filtered)).Join(((headerData)testSelDataGrid.Items[testSelDataGrid.Items.Count - 1]).testdata, values => values.index, values => values.index, (xv, yv) => new { xv, yv }).ToList();
+                                            deviceNum = pairs.Select(values => (int)values.xv.deviceNumber).ToList();
+                                            val1 = pairs.Select(values => values.xv.value).ToList();
+                                            val2 = pairs.Select(values => values.yv.value).ToList();
 
                                             int count = 0;
                                             foreach (float tempD in val1)
@@ -1204,9 +1207,10 @@ namespace galmeTec
                                         logData ld1 = (logData)listBox1.SelectedItems[0];
                                         logData ld2 = (logData)listBox1.SelectedItems[listBox1.SelectedItems.Count - 1];
                                         int lastIndex = ((headerData)testSelDataGrid.Items[testSelDataGrid.Items.Count - 1]).index;
-                                        deviceNum = ld1.headers[lastIndex].testdata.Where(values => (!ld1.pdata[(int)values.index].filtered)).Select(values => (int)values.deviceNumber).ToList();
-                                        val1 = ld1.headers[lastIndex].testdata.Where(values => (!ld1.pdata[(int)values.index].filtered)).Select(values => values.value).ToList();
-                                        val2 = ld2.headers[lastIndex].testdata.Where(values => (!ld2.pdata[(int)values.index].filtered)).Select(values => values.value).ToList();
+                                        var pairs = ld1.headers[lastIndex].testdata.Where(values => (!ld1.pdata[(int)values.index].filtered)).Join(ld2.headers[lastIndex].testdata.Where(values => (!ld2.pdata[(int)values.index].filtered)), values => ld1.pdata[(int)values.index].deviceNum, values => ld2.pdata[(int)values.index].deviceNum, (xv, yv) => new { xv, yv }).ToList();
+                                        deviceNum = pairs.Select(values => (int)values.xv.deviceNumber).ToList();
+                                        val1 = pairs.Select(values => values.xv.value).ToList();
+                                        val2 = pairs.Select(values => values.yv.value).ToList();
 
 
                                         int count = 0;
