@@ -272,7 +272,7 @@ namespace galmeTec
                                                 hd1 = header[0];
                                             }
                                             else
-                                                break;
+                                                continue;
                                         }
                                             
 
@@ -285,7 +285,7 @@ namespace galmeTec
                                                 hd1 = header[0];
                                             }
                                             else
-                                                break;
+                                                continue;
                                         }
 
                                         List<float> tdata = new List<float>();
@@ -383,7 +383,7 @@ namespace galmeTec
                                                 td2.pindex = ld.pdata[(int)pd.index].index;
                                                 td2.lindex = (uint)ld.id;
                                                 td2.hindex = (uint)hd1.index;
-                                                if (ld.userName.Count() > 0)
+                                                if (!string.IsNullOrEmpty(ld.userName))
                                                 {
                                                     td2.lfile = ld.userName;
                                                 }
@@ -630,7 +630,7 @@ namespace galmeTec
                                                 lineseries.SelectionChanged += new SelectionChangedEventHandler(lineseries_SelectionChanged);
                                                 chartTemp.Series.Add(lineseries);
                                                 LineSeries selectionSeries;
-                                                selectionSeries = chart1.Series[0] as LineSeries;
+                                                selectionSeries = lineseries;
                                                 selectionSeries.MouseLeftButtonDown += new MouseButtonEventHandler(LineSeries_MouseDown);
                                             }
 
@@ -845,7 +845,7 @@ namespace galmeTec
                                                 {
                                                     if (zoomToLimits == true)
                                                     {
-                                                        if (xmin < 3.4E34)
+                                                        if (xmin < 3.4E34 && xmin > float.MinValue)
                                                         {
                                                             lx.Minimum = xmin - Math.Abs(xmax - xmin) * 0.08f;
                                                         }
@@ -940,7 +940,7 @@ namespace galmeTec
                                                 }
                                                 for (lbin = 0; lbin < bins; lbin++)
                                                 {
-                                                    bin.Add(xmin1 + binsize * lbin);
+                                                    bin.Add(xmin1 + binsize * (lbin + 0.5));
                                                     count.Add(0);
                                                 }
                                                 for (int n = 0; n < tdata.Count(); n++)
@@ -948,7 +948,7 @@ namespace galmeTec
                                                     float pval = tdata[n];
                                                     for (int j1 = 0; j1 < bins; j1++)
                                                     {
-                                                        if (pval <= (bin[j1] + 0.5 * binsize) && pval > (bin[j1] - 0.5 * binsize))
+                                                        if (pval < (xmin1 + binsize * (j1 + 1)) && pval >= (xmin1 + binsize * j1))
                                                         {
                                                             count[j1]++;
                                                         }

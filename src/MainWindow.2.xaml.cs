@@ -161,6 +161,7 @@ namespace galmeTec
 
         private void setPlotColorClicked(object sender, RoutedEventArgs e)
         {
+            if (this.listBox1.SelectedItem == null) return;
             getColor colorDlg = new getColor();
             logData ld = ((logData)(this.listBox1.SelectedItem));
             if (ld.seriesColor != null)
@@ -500,8 +501,8 @@ namespace galmeTec
                             if (waferMapMouseDown)
                             {
                                 canvasUp.Children.Clear();
-                                double width = x2 - x1;
-                                double height = y2 - y1;
+                                double width = Math.Abs(x2 - x1);
+                                double height = Math.Abs(y2 - y1);
                                 double widthDiv = waferMapCanvas.ActualWidth + 20;
                                 double heightDiv = waferMapCanvas.ActualHeight + 20;
                                 double scaleX = widthDiv / width * 1;
@@ -531,6 +532,11 @@ namespace galmeTec
                         }
                     }
                 }
+            }
+            else if (panWaferMapMode)
+            {
+                waferMapMouseDown = false;
+                waferMapCanvasZoom.ReleaseMouseCapture();
             }
         }
 
@@ -677,10 +683,10 @@ namespace galmeTec
 
         private void filtersClear_Click(object sender, RoutedEventArgs e)
         {
-            double x1 = ((NumericAxis)lx).ActualMinimum.Value;
-            double x2 = ((NumericAxis)lx).ActualMaximum.Value;
-            double y1 = ((NumericAxis)ly).ActualMinimum.Value;
-            double y2 = ((NumericAxis)ly).ActualMaximum.Value;
+            double x1 = ((NumericAxis)lx).ActualMinimum ?? double.NaN;
+            double x2 = ((NumericAxis)lx).ActualMaximum ?? double.NaN;
+            double y1 = ((NumericAxis)ly).ActualMinimum ?? double.NaN;
+            double y2 = ((NumericAxis)ly).ActualMaximum ?? double.NaN;
             foreach (logData ld in this.listBox1.SelectedItems)
             {
                 foreach (headerData hd in ld.headers)

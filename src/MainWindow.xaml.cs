@@ -227,12 +227,13 @@ namespace galmeTec
             headerData hd = new headerData();
             try
             {
-                hd = (headerData)listBox1.SelectedItem;
+                hd = (headerData)testSelDataGrid.SelectedItem;
             }
             catch (InvalidCastException)
             {
                 hd.tnum = "-1";
             }
+            if (hd == null) return;
 
             // Make sure chart exists
             if (Convert.ToDouble(hd.tnum) >= 0)
@@ -489,14 +490,12 @@ namespace galmeTec
 
 
                                }
+                               updateChartSel(chart1, true, double.NaN, double.NaN, th.llim, th.ulim);
                            }
                            else
                            {
                                updateChartSel(chart1, true);
                            }
-
-                           
-                           updateChartSel(chart1, true, double.NaN, double.NaN, th.llim, th.ulim);
                     }
                     else if (chartType == 2)
                     {
@@ -638,7 +637,7 @@ namespace galmeTec
 
         private void testView_CurrentChanged(object sender, EventArgs e)
         {
-            updateChartSel(chart1, true, (double)lx.ActualMinimum.Value, (double)lx.ActualMaximum.Value, (double)ly.ActualMinimum.Value, (double)ly.ActualMaximum.Value);
+            updateChartSel(chart1, true, lx.ActualMinimum ?? double.NaN, lx.ActualMaximum ?? double.NaN, ly.ActualMinimum ?? double.NaN, ly.ActualMaximum ?? double.NaN);
         }
 
         public bool filterPart(object item)
@@ -758,7 +757,7 @@ namespace galmeTec
                 prog.testView = (ListCollectionView)testView;
                 testView.Refresh();
 
-                limitView = (ListCollectionView)CollectionViewSource.GetDefaultView(ldPub.headers);
+                limitView = new ListCollectionView(ldPub.headers);
                 limitView.Refresh();
 
 
@@ -1018,10 +1017,12 @@ namespace galmeTec
 
             int PLIdx = pIndex-1;
 
-            if ((PLIdx < ld.pdata.Count) && (PLIdx >=0))
+            if ((ld != null) && (PLIdx < ld.pdata.Count) && (PLIdx >=0))
             {
-                while (ld.pdata[PLIdx].filtered)
+                while (PLIdx >= 0 && ld.pdata[PLIdx].filtered)
                     PLIdx--;
+                if (PLIdx < 0)
+                    PLIdx = pIndex;
 
                 if (ld != null)
                 {

@@ -266,7 +266,7 @@ public partial class MainWindow : Window, IComponentConnector, IStyleConnector
                                      if (lh1.Count > 0)
                                          temp = lh1[0];
                                      else
-                                         break;
+                                         continue;
 
                                  }
                                  if (temp.tnum != hd2.tnum)
@@ -276,7 +276,7 @@ public partial class MainWindow : Window, IComponentConnector, IStyleConnector
                                      if (lh2.Count > 0)
                                          temp = lh2[0];
                                      else
-                                         break;
+                                         continue;
                                  }
 
                                  List<float> temp2 = new List<float>();
@@ -372,7 +372,7 @@ public partial class MainWindow : Window, IComponentConnector, IStyleConnector
                                          t2.pindex = lf.pdata[(int)t3.index].index;
                                          t2.lindex = (uint)lf.id;
                                          t2.hindex = (uint)temp.index;
-                                         if (lf.userName.Count() > 0) t2.lfile = lf.userName;
+                                         if (!string.IsNullOrEmpty(lf.userName)) t2.lfile = lf.userName;
                                          else t2.lfile = lf.logFileName;
                                          if (showDataCB.IsChecked == true)
                                          {
@@ -633,7 +633,7 @@ public partial class MainWindow : Window, IComponentConnector, IStyleConnector
                                          myLine.SelectionChanged += lineseries_SelectionChanged;
                                          chartTemp.Series.Add(myLine);
 
-                                         LineSeries lineseries = ((chart1.Series[0] as LineSeries)); 
+                                         LineSeries lineseries = myLine;
                                          lineseries.MouseLeftButtonDown += LineSeries_MouseDown;
                                      }
                                      else if (chartType == 3) // scatter chart
@@ -843,7 +843,7 @@ public partial class MainWindow : Window, IComponentConnector, IStyleConnector
                                              
                                              if (zoomToLimits) 
                                              {
-                                                 if (xmin < 3.4e34)
+                                                 if (xmin < 3.4e34 && xmin > -3.4028234663852886E+38)
                                                  {
                                                      lx.Minimum = (double)xmin - (Math.Abs((double)xmax - (double)xmin) * 0.08);
                                                  }
@@ -916,7 +916,7 @@ public partial class MainWindow : Window, IComponentConnector, IStyleConnector
                                              interval = 1;
                                          for (double i = 0; i < numbins; i++)
                                          {
-                                             bins.Add(lower + interval * i);
+                                             bins.Add(lower + interval * (i + 0.5));
                                              binCount2.Add(0);
                                          }
                                          int j = 0;
@@ -926,7 +926,7 @@ public partial class MainWindow : Window, IComponentConnector, IStyleConnector
                                              int mm = 0;
                                              while (mm < numbins)
                                              {
-                                                 if (d <= bins[mm] + 0.5 * interval && d > bins[mm] - 0.5 * interval)
+                                                 if (d < lower + interval * (mm + 1) && d >= lower + interval * mm)
                                                  {
                                                      binCount2[mm] = binCount2[mm] + 1;
                                                  }
