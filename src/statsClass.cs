@@ -152,7 +152,7 @@ namespace galmeTec
                             s.count = data.Count();
                             s.fails = fails;
                             s.pctFails = (double)s.fails / (double)s.count * 100;
-                            s.totalPctFails = (double)s.fails / (double)data.Count * 100;
+                            s.totalPctFails = (double)s.fails / (double)ld.pdata.Count(part => !part.filtered) * 100;
 
                             List<double> a = new List<double>();
                             foreach (float d in data)

@@ -66,6 +66,7 @@ namespace galmeTec.Tests
             Assert.Equal(3.0, pat[0].mean, 6);
             Assert.Equal(2.0, pat[0].stdev, 6);
             Assert.Equal(2, pat[0].fails);
+            Assert.Equal(50.0, pat[0].totalPctFails, 6);     // of the 4 parts left, not of the 3 tested
             Assert.Equal(1, new statsClass().get_stats(ld, 1)[0].fails);
             stats qc = new statsClass().get_stats(ld, 2)[0];
             Assert.Equal(1, qc.fails);
