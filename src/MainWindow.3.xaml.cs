@@ -138,7 +138,7 @@ namespace galmeTec
                     //Save as file
 
                     oWB.Close(true, saveFile1.FileName, oMissing);
-                    ((dynamic)oXL).Quit();
+                    oXL.Quit();
                 }
 
             }

@@ -1461,6 +1461,7 @@ namespace galmeTec
                     c32.set_Value(missing, rowData2);
                     c33.set_Value(missing, rowDatums);
                     fWB.Close(true, filename, missing);
+                    fExcel.Quit();
                 }
                 else if (filetype==3)
                 {

@@ -27,6 +27,9 @@ namespace Microsoft.Office.Interop.Excel
 			[return: MarshalAs(UnmanagedType.Interface)]
 			get;
 		}
+
+		[DispId(302)]
+		void Quit();
 	}
 
 	// Excel's COM class; creating it starts Excel (fails where Excel is not installed)
