@@ -88,7 +88,7 @@ namespace galmeTec
             chart1.Series.Clear();
 
             showXAxisGridlines = CB_showXAxisGridlines.IsChecked.Value;
-            showXAxisGridlines = CB_showXAxisGridlines.IsChecked.Value;
+            showYAxisGridlines = CB_showYAxisGridLines.IsChecked.Value;
             showLimitsMarkers = CB_showLimitsMarkers.IsChecked.Value;
 
             numBins = Convert.ToInt32(UD_numBins.Value);
@@ -246,7 +246,7 @@ namespace galmeTec
                                         if (temp.Count > 0)
                                             htemp = temp[0];
                                         else
-                                            break;
+                                            continue;
                                     }
 
                                     if (htemp.tnum != hd.tnum)
@@ -257,7 +257,7 @@ namespace galmeTec
                                         if (temp.Count > 0)
                                             htemp = temp[0];
                                         else
-                                            break;
+                                            continue;
                                     }
 
                                     List<float> vData = new List<float>();
@@ -575,7 +575,7 @@ namespace galmeTec
                                             lineseries.SelectionChanged += new SelectionChangedEventHandler(lineseries_SelectionChanged);
                                             chartTemp.Series.Add(lineseries);
 
-                                            LineSeries lineseriesmouse = chart1.Series[0] as LineSeries;
+                                            LineSeries lineseriesmouse = lineseries;
 
                                             lineseriesmouse.MouseLeftButtonDown += new MouseButtonEventHandler(LineSeries_MouseDown);
                                         }
@@ -790,7 +790,7 @@ namespace galmeTec
                                             {
                                                 if (zoomToLimits)
                                                 {
-                                                    if (xmin < 3.4e+34)
+                                                    if (xmin < 3.4e+34 && xmin > float.MinValue)
                                                         lx.Minimum = xmin - Math.Abs(xmax - xmin) * .08;
                                                     else
                                                         lx.Minimum = null;
@@ -855,7 +855,7 @@ namespace galmeTec
 
                                             for (double bin = 0; bin < numBins; bin++)
                                             {
-                                                binwidths.Add(min2 + binwidth * bin);
+                                                binwidths.Add(min2 + binwidth * (bin + 0.5));
                                                 tempResultsCount.Add(0);
                                             }
 
@@ -865,8 +865,8 @@ namespace galmeTec
 
                                                 for (int x = 0; x < numBins; x++)
                                                 {
-                                                    if (tempResult <= binwidths[x] + 0.5 * binwidth &&
-                                                        tempResult > binwidths[x] - 0.5 * binwidth)
+                                                    if ((tempResult <= binwidths[x] + 0.5 * binwidth || x == numBins - 1) &&
+                                                        (tempResult > binwidths[x] - 0.5 * binwidth || x == 0))
                                                     {
                                                         tempResultsCount[x]++;
                                                     }
@@ -1196,12 +1196,12 @@ namespace galmeTec
                                     logData ld = (logData)listBox1.SelectedItem;
                                     if (testSelDataGrid.Items.Count > 1)
                                     {
-                                        xData = ((headerData)testSelDataGrid.Items[0]).testdata.Where(
+                                        var pairs = ((headerData)testSelDataGrid.Items[0]).testdata.Where(
                                         values => (!ld.pdata[(int)values.index].filtered))
-                                            .Select(values => values.value).ToList();
-                                        yData = ((headerData)testSelDataGrid.Items[testSelDataGrid.Items.Count - 1]).testdata.Where(
-                                        values => (!ld.pdata[(int)values.index].filtered))
-                                            .Select(values => values.value).ToList();
+                                            .Join(((headerData)testSelDataGrid.Items[testSelDataGrid.Items.Count - 1]).testdata,
+                                            values => values.index, values => values.index, (xv, yv) => new { xv, yv }).ToList();
+                                        xData = pairs.Select(values => values.xv.value).ToList();
+                                        yData = pairs.Select(values => values.yv.value).ToList();
                                     }
                                 }
                                 else if (listBox1.SelectedItems.Count > 1)
@@ -1209,12 +1209,12 @@ namespace galmeTec
                                     logData ld1 = (logData)listBox1.SelectedItems[0];
                                     logData ld2 = (logData)listBox1.SelectedItems[listBox1.SelectedItems.Count - 1];
                                     int indexTemp = ((headerData)testSelDataGrid.Items[testSelDataGrid.Items.Count - 1]).index;
-                                    xData = ld1.headers[indexTemp].testdata
+                                    var pairs = ld1.headers[indexTemp].testdata
                                         .Where(values => (!ld1.pdata[(int)values.index].filtered))
-                                        .Select(values => values.value).ToList();
-                                    yData = ld2.headers[indexTemp].testdata
-                                        .Where(values => (!ld2.pdata[(int)values.index].filtered))
-                                        .Select(values => values.value).ToList();
+                                        .Join(ld2.headers[indexTemp].testdata.Where(values => (!ld2.pdata[(int)values.index].filtered)),
+                                        values => ld1.pdata[(int)values.index].deviceNum, values => ld2.pdata[(int)values.index].deviceNum, (xv, yv) => new { xv, yv }).ToList();
+                                    xData = pairs.Select(values => values.xv.value).ToList();
+                                    yData = pairs.Select(values => values.yv.value).ToList();
                                 }
                             }
                             else
@@ -1470,15 +1470,13 @@ namespace galmeTec
                                         logData ld = (logData)listBox1.SelectedItem;
                                         if (testSelDataGrid.Items.Count > 1)
                                         {
-                                            xData = ((headerData)testSelDataGrid.Items[0]).testdata.Where(
+                                            var pairs = ((headerData)testSelDataGrid.Items[0]).testdata.Where(
                                             values => (!ld.pdata[(int)values.index].filtered))
-                                                .Select(values => values.deviceNumber).ToList();
-                                            yData1 = ((headerData)testSelDataGrid.Items[0]).testdata.Where(
-                                            values => (!ld.pdata[(int)values.index].filtered))
-                                                .Select(values => values.value).ToList();
-                                            yData = ((headerData)testSelDataGrid.Items[testSelDataGrid.Items.Count - 1]).testdata.Where(
-                                            values => (!ld.pdata[(int)values.index].filtered))
-                                                .Select(values => values.value).ToList();
+                                                .Join(((headerData)testSelDataGrid.Items[testSelDataGrid.Items.Count - 1]).testdata,
+                                                values => values.index, values => values.index, (xv, yv) => new { xv, yv }).ToList();
+                                            xData = pairs.Select(values => values.xv.deviceNumber).ToList();
+                                            yData1 = pairs.Select(values => values.xv.value).ToList();
+                                            yData = pairs.Select(values => values.yv.value).ToList();
                                             int iDiff = 0;
                                             foreach (float num in yData1)
                                             {
@@ -1500,15 +1498,13 @@ namespace galmeTec
                                         logData ld1 = (logData)listBox1.SelectedItems[0];
                                         logData ld2 = (logData)listBox1.SelectedItems[listBox1.SelectedItems.Count - 1];
                                         int indexTemp = ((headerData)testSelDataGrid.Items[testSelDataGrid.Items.Count - 1]).index;
-                                        xData = ld1.headers[indexTemp].testdata
+                                        var pairs = ld1.headers[indexTemp].testdata
                                             .Where(values => (!ld1.pdata[(int)values.index].filtered))
-                                            .Select(values => values.deviceNumber).ToList();
-                                        yData1 = ld1.headers[indexTemp].testdata
-                                            .Where(values => (!ld1.pdata[(int)values.index].filtered))
-                                            .Select(values => values.value).ToList();
-                                        yData = ld2.headers[indexTemp].testdata
-                                            .Where(values => (!ld2.pdata[(int)values.index].filtered))
-                                            .Select(values => values.value).ToList();
+                                            .Join(ld2.headers[indexTemp].testdata.Where(values => (!ld2.pdata[(int)values.index].filtered)),
+                                            values => ld1.pdata[(int)values.index].deviceNum, values => ld2.pdata[(int)values.index].deviceNum, (xv, yv) => new { xv, yv }).ToList();
+                                        xData = pairs.Select(values => values.xv.deviceNumber).ToList();
+                                        yData1 = pairs.Select(values => values.xv.value).ToList();
+                                        yData = pairs.Select(values => values.yv.value).ToList();
                                         int iDiff = 0;
                                         foreach (float num in yData1)
                                         {

@@ -73,6 +73,8 @@ namespace galmeTec
 
         private void vrDataGrid_CellEditEnding(object sender, System.Windows.Controls.DataGridCellEditEndingEventArgs e)
         {
+            if (e.EditAction == DataGridEditAction.Cancel)
+                return;
             double _llim = 0;
             double _ulim = 0;
             if((string)e.Column.Header == "Low Limit")

@@ -63,6 +63,8 @@ namespace galmeTec
             {
                 if (zoomToLimits) { numBins /= (testSelDataGrid.Items.Count); numBins /= (listBox1.SelectedItems.Count); }
                 else { numBins /= (testSelDataGrid.Items.Count); numBins /= listBox1.SelectedItems.Count; }
+                if (numBins < 1)
+                    numBins = 1;
             }
             else
             {
@@ -186,7 +188,7 @@ namespace galmeTec
                                         if (tempHeaders.Count > 0)
                                             head = tempHeaders[0];
                                         else
-                                            break;
+                                            continue;
                                     }
                                     if (head.tnum != hd.tnum)
                                     {
@@ -195,7 +197,7 @@ namespace galmeTec
                                         if (tempHeaders.Count > 0)
                                             head = tempHeaders[0];
                                         else
-                                            break;
+                                            continue;
                                     }
                                     
                                     
@@ -290,7 +292,7 @@ namespace galmeTec
                                             tempTDat.lindex = (uint)ld.id;
                                             tempTDat.hindex = (uint)head.index;
 
-                                            if (ld.userName.Count() > 0) tempTDat.lfile = ld.userName;
+                                            if (!string.IsNullOrEmpty(ld.userName)) tempTDat.lfile = ld.userName;
                                             else tempTDat.lfile = ld.logFileName;
                                             if (showData) tdatChart.Add(tempTDat);
                                         }
@@ -509,7 +511,7 @@ namespace galmeTec
                                             byTest.IsSelectionEnabled = true;
                                             byTest.SelectionChanged += new SelectionChangedEventHandler(lineseries_SelectionChanged);
                                             chartTemp.Series.Add((System.Windows.Controls.DataVisualization.Charting.ISeries)byTest);
-                                            LineSeries lineTemp = chart1.Series[0] as LineSeries;
+                                            LineSeries lineTemp = byTest;
                                             lineTemp.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(LineSeries_MouseDown);
                                         }
                                         else if (chartType == 3)
@@ -647,7 +649,7 @@ namespace galmeTec
                                             {
                                                 if (zoomToLimits)
                                                 {
-                                                    if (xmin < 3.4e+34) lx.Minimum = xmin - Math.Abs(xmax - xmin) * 0.08;
+                                                    if (xmin < 3.4e+34 && xmin > float.MinValue) lx.Minimum = xmin - Math.Abs(xmax - xmin) * 0.08;
                                                     else lx.Minimum = null;
                                                 }
                                                 else lx.Minimum = xmin;
@@ -1247,15 +1249,15 @@ namespace galmeTec
                                 if (deviceNum.Count > 0)
                                 {
                                     stats se1 = new stats();
-                                    se1.mean = deviceNum.Average();
-                                    se1.min = deviceNum.Min();
-                                    se1.max = deviceNum.Max();
+                                    se1.mean = val1.Average();
+                                    se1.min = val1.Min();
+                                    se1.max = val1.Max();
                                     se1.range = se1.max - se1.min;
-                                    se1.count = deviceNum.Count();
+                                    se1.count = val1.Count();
 
                                     //DirectIntegrate stdDev
                                     List<double> statValues = new List<double>();
-                                    foreach (float tp in deviceNum)
+                                    foreach (float tp in val1)
                                     {
                                         statValues.Add(Math.Pow(tp - se1.mean, 2.0));
                                         sum += statValues[statValues.Count - 1];
@@ -1367,7 +1369,7 @@ namespace galmeTec
                                 xTitleStyle.Setters.Add(new Setter(System.Windows.Controls.Control.FontFamilyProperty, axFontFamily));
                                 lx.TitleStyle = xTitleStyle;
                                 var axisXStyle = new System.Windows.Style(typeof(System.Windows.Controls.DataVisualization.Charting.AxisLabel));
-                                if (tempStats2[0].max > 1000.0 || tempStats2[0].min < -1000.0)
+                                if (deviceNum.Max() > 1000.0 || deviceNum.Min() < -1000.0)
                                     axisXStyle.Setters.Add(new Setter(AxisLabel.StringFormatProperty, "{0:E2}"));
                                 else
                                     axisXStyle.Setters.Add(new Setter(AxisLabel.StringFormatProperty, "{0:0.000#}"));
