@@ -217,6 +217,8 @@ namespace galmeTec {
 
             if(waferMapMode) {
                 testData2 td = (testData2)dataGrid3.SelectedItem;
+                if(td == null)
+                    return;
                 uint pindex = td.pindex;
                 uint lindex = td.lindex;
                 uint hindex = td.hindex;
@@ -650,7 +652,7 @@ namespace galmeTec {
                 sBrush.Clear();
                 for(int k = 0; k < 10; k++) {
                     for(int j = 0; j < 10; j++) {
-                        Color c = (Color)ColorConverter.ConvertFromString(cls[j]);
+                        Color c = (Color)ColorConverter.ConvertFromString(cls[j % cls.Count]);
                         sBrush.Add(new SolidColorBrush(c));
                     }
                 }

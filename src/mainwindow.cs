@@ -187,7 +187,10 @@ namespace galmeTec
                     directory = new DirectoryInfo(filepath);
                     fi = directory.GetFiles("*.$h$");
                 }
-
+                else
+                {
+                    return;
+                }
             }
 
             logData ldat = new logData();
@@ -327,6 +330,10 @@ namespace galmeTec
                                             {
 
                                                 testData3 td = new testData3();
+                                                if (rc >= ldat.headers.Count)
+                                                {
+                                                    rc = 0;     // past the last header: search again from the first
+                                                }
                                                 if (rc < ldat.headers.Count)
                                                 {
                                                     while (values[1] != ldat.headers[rc].tnum)
@@ -377,9 +384,12 @@ namespace galmeTec
                                                     }
 
                                                     tnum = values[1];
-                                                    if (tnum == ldat.headers[rc].tnum)
+                                                    if (rc == ldat.headers.Count || tnum == ldat.headers[rc].tnum)
                                                     {
-                                                        ldat.headers[rc].testdata.Add(td);
+                                                        if (rc < ldat.headers.Count)
+                                                        {
+                                                            ldat.headers[rc].testdata.Add(td);      // a test number without a header is skipped
+                                                        }
                                                         linedata = false;
                                                         while (linedata == false)
                                                         {
@@ -412,7 +422,7 @@ namespace galmeTec
 
                                                     try
                                                     {
-                                                        sd.deviceNum = Convert.ToInt16(values[3]);
+                                                        sd.deviceNum = Convert.ToInt32(values[3]);
 
                                                     }
                                                     catch (Exception ex)
@@ -663,14 +673,14 @@ namespace galmeTec
             while (true)
             {
                 line = sr.ReadLine();
+                if (line == null)
+                {
+                    break;
+                }
                 line = line.Replace("\"", "");
                 values = line.Split(',');
                 rtype = Convert.ToInt32(values[0]);
                 if (rtype == 140)
-                {
-                    break;
-                }
-                if (line == null)
                 {
                     break;
                 }
@@ -780,14 +790,14 @@ namespace galmeTec
             {
 
                 line = sr.ReadLine();
+                if (line == null)
+                {
+                    break;
+                }
                 line = line.Replace("\"", "");
                 values = line.Split(',');
                 rtype = Convert.ToInt32(values[0]);
                 if (rtype == 10)
-                {
-                    break;
-                }
-                if (line == null)
                 {
                     break;
                 }
@@ -832,12 +842,12 @@ namespace galmeTec
                     }
                     catch
                     {
-                        hd.llim = float.MaxValue;
+                        hd.llim = float.MinValue;
                     }
                 }
                 else
                 {
-                    hd.llim = float.MaxValue;
+                    hd.llim = float.MinValue;
                 }
 
                 hd.ftLow = hd.llim;

@@ -10,10 +10,10 @@ namespace galmeTec
     {
     private void openFile(string[] fileList, busyWindow bw, bool replaceLimits)
     {
-        List<string> hold1 = new List<string>();
-        List<string> hold2 = new List<string>();
         foreach (string s in fileList)           // in case we open more than 1 file at a time
         {
+            List<string> hold1 = new List<string>();
+            List<string> hold2 = new List<string>();
             this.Cursor = System.Windows.Input.Cursors.Wait;
             string cLine = null, strMark = null;
             string[] bStr = null;
@@ -155,6 +155,8 @@ namespace galmeTec
                         }
                         do {
                             cLine = file.ReadLine();
+                            if (cLine == null)
+                                break;
                             cLine = cLine.Replace("\"", "");
                             bStr = cLine.Split(',');
                             lineMark = Convert.ToInt32(bStr[0]);
@@ -226,6 +228,8 @@ namespace galmeTec
                         while (lineMark != 10 && cLine != null)
                         {
                             cLine = file.ReadLine();
+                            if (cLine == null)
+                                break;
                             cLine = cLine.Replace("\"", "");
                             bStr = cLine.Split(',');
                             lineMark = Convert.ToInt32(bStr[0]);
@@ -420,7 +424,7 @@ namespace galmeTec
                             if (lineMark == 130)
                             {
                                 try { tempParts.site = Convert.ToInt16(bStr[1]); } catch { tempParts.site = 0; }
-                                try { tempParts.deviceNum = Convert.ToInt16(bStr[3]); } catch { tempParts.deviceNum = deviceCnt++; }
+                                try { tempParts.deviceNum = Convert.ToInt32(bStr[3]); } catch { tempParts.deviceNum = deviceCnt++; }
                                 tempParts.date = bStr[2];
                                 try { tempParts.bin = Convert.ToInt16(bStr[7]); }
                                 catch { tempParts.bin = 999; }
@@ -1107,7 +1111,7 @@ namespace galmeTec
                                                 tempHDR2.ulim = 0;
                                                 tempHDR2.llim = 0;
                                                 tempHDR2.index = uid;
-                                                tempHDR2.tnumIndex = Convert.ToInt16(tempHDR2.tnum);
+                                                tempHDR2.tnumIndex = Convert.ToInt32(tempHDR2.tnum);
                                                 tempHDR2.ftLow = tempHDR2.llim;
                                                 tempHDR2.ftHi = tempHDR2.ulim;
                                                 tempHDR2.qcLow = tempHDR2.llim;
@@ -1257,7 +1261,7 @@ namespace galmeTec
                                             }
                                             else
                                             {
-                                                part_data.deviceNum = Convert.ToInt16(stdf_rec.prr.part_id);
+                                                part_data.deviceNum = Convert.ToInt32(stdf_rec.prr.part_id);
                                             }
                                         }
                                         catch (Exception)
@@ -2694,12 +2698,12 @@ namespace galmeTec
                                                 tempTest1.yCoord = Convert.ToInt16(bStr[yLocat + 1]);
                                             }
                                             catch (Exception) { tempTest1.yCoord = 0; }
+                                            if (loopCnt2 > tempLogFile.headers.Count())        // protect against more results than headers
+                                                break;
                                             if (tempTest1.value > tempLogFile.headers[loopCnt2 - 1].ulim || tempTest1.value < tempLogFile.headers[loopCnt2 - 1].llim)
                                                 tempTest1.testResult = "F";
                                             else
                                                 tempTest1.testResult = "P";
-                                            if (loopCnt2 >= tempLogFile.headers.Count())        // protect against more results than headers
-                                                break;
                                             tempLogFile.headers[loopCnt2 - 1].testdata.Add(tempTest1);
                                             loopCnt2++;
                                         }
@@ -2775,6 +2779,8 @@ namespace galmeTec
                         // map the columns from the titles in the first row
                         for (int col = 1; col <= numCols; col++)
                         {
+                            if (xlRange.Value2[1, col] == null)
+                                continue;
                             if (xlRange.Value2[1, col].ToLower().Contains("tnum") || xlRange.Value2[1, col].ToLower().Contains("test number") || xlRange.Value2[1, col].ToLower().Contains("test #"))
                                 tnumCol = col;
                             else if (xlRange.Value2[1, col].ToLower().Contains("tname") || xlRange.Value2[1, col].ToLower().Contains("test name") || xlRange.Value2[1, col].ToLower().Contains("name"))
@@ -2793,10 +2799,10 @@ namespace galmeTec
                         }
 
                         // read one limit record per row
-                        for (int row = 2; row < numRows; row++)
+                        for (int row = 2; row <= numRows; row++)
                         {
                             headerData tempHDR = new headerData();
-                            string limTnum = xlRange.Value2[row, tnumCol];
+                            string limTnum = Convert.ToString(xlRange.Value2[row, tnumCol]);
                             string limName = xlRange.Value2[row, nameCol];
                             string limUnits = xlRange.Value2[row, unitCol];
                             double limHi = Convert.ToDouble(xlRange.Value2[row, ulimCol]);
@@ -2858,6 +2864,8 @@ namespace galmeTec
                                 }
                             }
                         }
+                        xlWorkbook.Close();
+                        ((dynamic)xlApp).Quit();
 
                         System.IO.FileStream fs2;
                         try { fs2 = new System.IO.FileStream(s, System.IO.FileMode.Open, System.IO.FileAccess.Read); }

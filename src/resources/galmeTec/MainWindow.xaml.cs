@@ -66,6 +66,8 @@ namespace galmeTec
 
                     for (int j = 1; j <= colCount; j++)
                     {
+                        if (((dynamic)range.Value2)[1, j] == null)
+                            continue;
                         if ((((dynamic)range.Value2)[1, j]).ToLower().Contains("tnum") || ((dynamic)range.Value2)[1, j].ToLower().Contains("test number") || ((dynamic)range.Value2)[1, j].ToLower().Contains("test #"))
                             tnumHeader = j;
                         else if ((((dynamic)range.Value2)[1, j]).ToLower().Contains("tname") || ((dynamic)range.Value2)[1, j].ToLower().Contains("test name") || ((dynamic)range.Value2)[1, j].ToLower().Contains("name"))
@@ -82,7 +84,7 @@ namespace galmeTec
                     {
                         headerData limit = new headerData();
 
-                        string tnum = (string)((dynamic)range.Value2)[row, tnumHeader];
+                        string tnum = Convert.ToString(((dynamic)range.Value2)[row, tnumHeader]);
                         string tName = (string)((dynamic)range.Value2)[row, tNameHeader];
                         string unit = (string)((dynamic)range.Value2)[row, unitHeader];
                         Double ulim = Convert.ToDouble(((dynamic)range.Value2)[row, ulimHeader]);
@@ -155,6 +157,7 @@ namespace galmeTec
                     }
 
                     workBook.Close();
+                    ((dynamic)excel).Quit();
                 }
                 else if (dlg.FilterIndex == 2)
                 {
