@@ -2865,7 +2865,7 @@ namespace galmeTec
                             }
                         }
                         xlWorkbook.Close();
-                        ((dynamic)xlApp).Quit();
+                        xlApp.Quit();
 
                         System.IO.FileStream fs2;
                         try { fs2 = new System.IO.FileStream(s, System.IO.FileMode.Open, System.IO.FileAccess.Read); }

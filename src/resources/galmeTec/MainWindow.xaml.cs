@@ -157,7 +157,7 @@ namespace galmeTec
                     }
 
                     workBook.Close();
-                    ((dynamic)excel).Quit();
+                    excel.Quit();
                 }
                 else if (dlg.FilterIndex == 2)
                 {
