@@ -675,6 +675,8 @@ namespace galmeTec {
 
             rrDataGrid_limitChanged = true;
             rrDataGrid_cellEditing = false;
+            if(e.EditAction == DataGridEditAction.Cancel)
+                return;
 
             double value = 0; //dataeditvalue
             int index = ((gstats)e.Row.Item).index;

@@ -684,6 +684,10 @@ namespace galmeTec
                 {
                     break;
                 }
+                if (line == null)
+                {
+                    break;
+                }
             }
 
             while (rtype == 140)
@@ -798,6 +802,10 @@ namespace galmeTec
                 values = line.Split(',');
                 rtype = Convert.ToInt32(values[0]);
                 if (rtype == 10)
+                {
+                    break;
+                }
+                if (line == null)
                 {
                     break;
                 }
