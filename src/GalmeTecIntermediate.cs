@@ -948,7 +948,7 @@ namespace galmeTec
                                                     float pval = tdata[n];
                                                     for (int j1 = 0; j1 < bins; j1++)
                                                     {
-                                                        if (pval < (xmin1 + binsize * (j1 + 1)) && pval >= (xmin1 + binsize * j1))
+                                                        if ((pval < (xmin1 + binsize * (j1 + 1)) || (j1 == bins - 1 && pval <= xmax1)) && pval >= (xmin1 + binsize * j1))
                                                         {
                                                             count[j1]++;
                                                         }

@@ -926,7 +926,7 @@ public partial class MainWindow : Window, IComponentConnector, IStyleConnector
                                              int mm = 0;
                                              while (mm < numbins)
                                              {
-                                                 if (d < lower + interval * (mm + 1) && d >= lower + interval * mm)
+                                                 if ((d < lower + interval * (mm + 1) || (mm == numbins - 1 && d <= upper)) && d >= lower + interval * mm)
                                                  {
                                                      binCount2[mm] = binCount2[mm] + 1;
                                                  }

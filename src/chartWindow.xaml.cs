@@ -865,8 +865,8 @@ namespace galmeTec
 
                                                 for (int x = 0; x < numBins; x++)
                                                 {
-                                                    if ((tempResult <= binwidths[x] + 0.5 * binwidth || x == numBins - 1) &&
-                                                        (tempResult > binwidths[x] - 0.5 * binwidth || x == 0))
+                                                    if ((tempResult <= binwidths[x] + 0.5 * binwidth || (x == numBins - 1 && tempResult <= max2)) &&
+                                                        (tempResult > binwidths[x] - 0.5 * binwidth || (x == 0 && tempResult >= min2)))
                                                     {
                                                         tempResultsCount[x]++;
                                                     }

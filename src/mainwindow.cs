@@ -584,7 +584,7 @@ namespace galmeTec
 
             string[] values;
 
-            line = sr.ReadLine();
+            line = sr.ReadLine() ?? "";
             line = line.Replace("\"", "");
             values = line.Split(',');
             int rtype;
@@ -761,6 +761,10 @@ namespace galmeTec
                 }
 
                 line = sr.ReadLine();
+                if (line == null)
+                {
+                    break;
+                }
                 string templine = line;
                 templine = templine.Replace("\"", "");
                 values = templine.Split(',');
@@ -780,6 +784,10 @@ namespace galmeTec
                 }
 
                 line = sr.ReadLine();
+                if (line == null)
+                {
+                    break;
+                }
                 string templine1 = line;
                 templine1 = templine1.Replace("\"", "");
                 values = templine1.Split(',');

@@ -108,7 +108,7 @@ namespace galmeTec
                             fileLength = fs.Length;
 
                         // read the file and build the lists
-                        cLine = file.ReadLine();
+                        cLine = file.ReadLine() ?? "";
                         cLine = cLine.Replace("\"", "");
                         bStr = cLine.Split(',');
                         try {
@@ -206,6 +206,8 @@ namespace galmeTec
                                 } catch { };
                             }
                             cLine = file.ReadLine();
+                            if (cLine == null)
+                                break;
                             strMark = cLine;
                             strMark = strMark.Replace("\"", "");
                             bStr = strMark.Split(',');
@@ -218,6 +220,8 @@ namespace galmeTec
                             bStr = cLine.Split('"');
                             tempLogFile.logHeaders.Add(bStr[1]);
                             cLine = file.ReadLine();
+                            if (cLine == null)
+                                break;
                             strMark = cLine;
                             strMark = strMark.Replace("\"", "");
                             bStr = strMark.Split(',');

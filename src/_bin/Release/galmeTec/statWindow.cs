@@ -717,7 +717,7 @@ namespace galmeTec
                                                 double tempVal = newValues[ps];
                                                 for (int count = 0; count < numBins; count++)
                                                 {
-                                                    if ((tempVal <= binCounts[count] + (0.5 * binRange) || count == numBins - 1) && (tempVal > binCounts[count] - (0.5 * binRange) || count == 0))
+                                                    if ((tempVal <= binCounts[count] + (0.5 * binRange) || (count == numBins - 1 && tempVal <= tempMaxVal)) && (tempVal > binCounts[count] - (0.5 * binRange) || (count == 0 && tempVal >= tempMinVal)))
                                                     {
                                                         binCountsNum[count]++;
                                                     }
