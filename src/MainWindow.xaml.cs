@@ -1,1064 +1,356 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
+using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Shapes;
 using System.Windows.Data;
-using System.Windows.Input;
 using System.Windows.Media;
-using System.Windows.Media.Imaging;
-
-using Microsoft.Win32;
-using System.IO;
-using galmeTec;
-using System.ComponentModel;
-using System.Windows.Controls.DataVisualization;
-using System.Windows.Controls.DataVisualization.Charting;
+using System.Windows.Media.Media3D;
 using System.Windows.Threading;
-using LogicNP.CryptoLicensing;
+using System.Windows.Documents;
+using System.Windows.Ink;
+using System.Windows.Controls.DataVisualization.Charting;
+using System.Windows.Controls.DataVisualization;
+using System.Net.Sockets;
+using System.Windows.Media.Animation;
+using System.IO;
 
 namespace galmeTec
 {
     /// <summary>
-    /// Interaction logic for MainWindow.xaml
+    /// / -- main window -- 
+    /// This is the heart of the GalmeTec application.  
+    /// 
+    /// This source code contains all code for the galmeTec main user interface.
     /// </summary>
     public partial class MainWindow : Window
     {
-        // Check if part contains test results.
-        static bool checkTestCount(partData pd)
+        #region variable declaration
+
+        /* Memory */
+
+        public List<logData> logFileData = new List<logData>();
+        public List<testData> tData = new List<testData>();
+        public List<chartDataXY> chDataXY = new List<chartDataXY>();
+        public List<double> tDataGrid = new List<double>();
+        public List<testData2> tdatChart = new List<testData2>();
+        public List<chartData> chData;
+        public List<chartDataText> chDataText;
+        public List<testData> tdat;
+        public List<partData> pDat = new List<partData>();
+        public Brush backGroundBrush = Brushes.AliceBlue;
+        public Brush gridRowBrush;
+        public chart_stats cs = new chart_stats();
+        public List<stats> st = new List<stats>();
+        public List<stats> vst = new List<stats>();
+        public List<gstats> gt = new List<gstats>();
+        public LinearAxis lx = new LinearAxis();
+        public LinearAxis ly = new LinearAxis();
+        public LinearAxis lz = new LinearAxis();
+
+        /* Variables */
+        public bool chartRedraw = true;
+        public bool filterNone = true;
+        public List<testData> tdata = new List<testData>();
+        public List<double> c4 = new List<double>();
+        public List<double> d2 = new List<double>();
+        public List<double> d2_x = new List<double>();
+        public List<Brush> sBrush = new List<Brush>();
+        public double minValue = -3.4e+18;
+        public double maxValue = +3.4e+18;
+        private bool openDlg = false;
+        private bool filterDialogOpen = false;
+        private int chartType;
+        private static string tnum;
+        private static double deviceNum;
+        private static string tname;
+        public bool filterOverange = true;
+
+        public int pIndex = 0;  // part number lists index
+        public int logIndex = 0;  // log data index
+        public int logFileLastIndex = 0;    // log file last loaded value
+        public int logFileCurrentIndex = 0; // current log file index
+        public int logFileIndex = 0;        // log file index, used to derive where to get the log file, which log file is our current log file
+        public int waferMapIndex = 0;       // wafer map source (becomes the datafile last loaded value)
+        public bool zoomToLimits = false;   // if true, chart zooms to limits
+        public bool waferMapMode = false;   // display method for chart, either charting data or wafer map data
+        public bool boxPlotMode = false;    // box plot mode showing percentile box and whiskers plot
+        public bool filterFail = false;     // true if we will filter overage fail bin
+        public bool filterPass = false;     // true if we will filter out anything not fail
+        public bool sliderUpdate = false;   // check to see if this is a user event, or an internal programmed event
+        public partData pdatGrid = new partData();
+        public logData ldPub = new logData();
+        public logData ldPub_testView = new logData();
+        public logData ldPub_limitView = new logData();
+        public logData ld_filtered = new logData();
+        public double ulim, llim;           // test limits on test file in iteration
+        private double z_x1, z_y1, z_x2, z_y2;
+        private partDataView pd1 = new partDataView();
+        private bool mouse_down = false;
+        private bool mouseMoved = false;
+        private Point mouseDownPos;
+        private bool waferMapMouseDown = false;
+        private bool waferMapMouseMoved = false;
+        private Point waferMapMouseDownPos;
+        private bool zoomWaferMapMode = true;
+        private bool panWaferMapMode = true;
+        private double scaleX1 = 1, scaleY1 = 1;
+
+        public ListCollectionView selView;
+        public ListCollectionView testView;
+        public ListCollectionView limitView;
+        public ListCollectionView gageView;
+
+        public int vfs_rev = 0;             // vf screen revision which was last saved;
+
+        private bool chartCtrlDown = false;
+
+        public colorSettingsWindow cw;
+        public colorSet cset = new colorSet();
+        public licenseInfo linfo = new licenseInfo();
+        public busyWindow bw;
+        public waferMap wm;
+        public boxPlot bp;
+        public bool constrainZoomWindow = true;
+        private FontFamily axFontFamily = new FontFamily("Arial");
+        private double axFontSize = 12D; // defines the original font size for the axis when a size is change by the user
+        private FontWeight axFontWeight = FontWeights.Bold; // defines the original font weight used for axis
+
+        private FontStyle axFontStyle = FontStyles.Normal; // defines the original font style used for axis
+        private dataWindow dw = new dataWindow();
+        public bool chartDock = true;   // if true, docks the current chart to main window, if false, chart will be displayed within a floating window
+
+        public bool chart2NewWindow = true; // can set to false, will not view chart 2 data in a separate window, just list it out in data grid
+
+        private chartWindow chw = new chartWindow();
+
+        /* test and part data columns */
+        public List<columnData> cColumns = new List<columnData>();
+        public List<columnData> vrColumns = new List<columnData>();
+
+        public bool zoomWindow = false; // false if in pan mode, true if zoom mode is enabled
+
+        private Rectangle oldRect = null;
+        private Brush oldBrush;
+
+        /* S593 Gage R&r items */
+
+        private float gbSigma = 6;
+        private bool zoomModeChanging = false;
+        private bool panModeChanging = false;
+        private int lastMapIndex = -1;
+        private bool histoModeChanging = false;
+        private bool wMapModeChanging = false;
+        private int wMapDisplayState = 0;
+        private int maxDataPoints = 0;
+        private bool rrRefreshing = false;
+        private bool fileClosing = false;
+        private bool rrDataGrid_limitChanged = false;
+        private bool rrDataGrid_cellEditing = false;
+        private bool rrDataGridSort = true;
+        private bool filteringActive = false;
+        private bool tab5LostFocus = false;
+        private bool tab4LostFocus = false;
+        private bool rrNeedsRefreshed = true;
+        private bool chartNeedsRefreshed = true;
+        private bool stopMonitor = false;
+        private bool newData = false;
+        private string serverSendText = string.Empty;    // Send's text, taken on the window's thread for the server worker
+        private List<statListData> ccList = new List<statListData>();
+        private bool debugLog = false;
+        private bool stopServer = false;
+        public StreamWriter srd = null;
+        /* end S593 Gage R&r items */
+
+        /* Last clicked object */
+        public IInputElement lastKeyboardFocus;
+
+        /* License expiration check */
+        public bool licSub = false;  // is Licence subscription increasing days to expire if the user subscribes on this PC
+        public int days2EXP;       // Days sufficient for this user license to expire, and they will have an oportunity to click upon an offer to subscribe
+        public DateTime dt2;
+        #endregion
+
+        /// <summary>
+        /// Main Window Constructor
+        /// </summary>
+        /// 
+        public MainWindow()
         {
-            if (pd.tCount < 1)
-                return true;
-            else
-                return false;
-        }
-
-        // Process data from file
-        private void openFileNoDialog(string[] fileNames)
-        {
-            busyWindow bw = new busyWindow();
-            bw.Background = cset.backGroundColor;
-            bw.Show();
-
-            bool move = true;
-
-            if (move)
-            {
-                try
-                {
-                    openFile(fileNames, bw, false);
-
-                    bw.Close();
-                }
-                catch (Exception x)
-                {
-                    MessageBox.Show("Error opening datalog file", x.Message, MessageBoxButton.OK);
-                    this.Cursor = Cursors.Arrow;
-
-                    bw.Close();
-                }
-            }
-            else
-            {
-                bw.Close();
-            }
-        }
-
-        // Process data from file
-        private void FileMenuItem_OpenFile_Click(object sender, RoutedEventArgs e)
-        {
-            int isDemo = galmeTec.App.checkLicense();
-            CryptoLicense license = new CryptoLicense("YOUR_LICENSE_VALIDATION_KEY");
-
-            license.LicenseServiceURL = "https://license.example/LicenseService/service.asmx";
-            license.StorageMode = LicenseStorageMode.IsolatedStorage;
-            bool load = license.Load();
-            DateTime dtNow = DateTime.Now;
-            DateTime dtExp = license.DateExpires;
-
-            TimeSpan dDiff = dtExp.Date - dtNow.Date;
-
-            if (dDiff.Days < 30)
-            {
-                
-                if (dDiff.Days < 2)
-                {
-                    galmeTecWindow.Title = "Galmetec - License Expires in " + dDiff.Days.ToString() + " Day ";
-                }
-                else
-                {
-                    galmeTecWindow.Title = "Galmetec - License Expires in " + dDiff.Days.ToString() + " Days ";
-                }
-            }
-            
-
-            this.Cursor = Cursors.Wait;
-
-            tDataGrid.Clear();
-            logData ld = new logData();
-            allData ad = new allData();
-
             openDlg = true;
+            InitializeComponent();
+            this.UpdateLicense();
+            /* set up our default screen colors */
 
-            OpenFileDialog dlg = new OpenFileDialog();
-            dlg.Multiselect = true;
+            /* put this into default screen colors, until the user changes something, we just initialize the screen colors to our default
 
-            dlg.DefaultExt = "*.std*";
-            dlg.Filter = "Datalog Files (*.log,*.std*)|*.log;*.std*|Eagle Log File (*.log)|*.log|STDF File (*.std*)|*.std*|Comma Separated (*.csv)|*.csv|Eagle Temporary File (*.$h$)|*.$h$|GalmeTec Session File (*.vfs)|*.vfs";
+            by design, mainwindow is the only window that exists in our program until the user explictly instantiates an object which creates
+            a new window.  Therefore, the only way a user can cause a window to change colors is to change a mainwindow control     */
+            cset.backGroundColor = Brushes.Green;
+            cset.gridRowColor = Brushes.Green;
+            cset.gridAltRowColor = Brushes.White;
+            chartCtrlDown = false;                       // is the ctrl key down, for mouse wheel
+            vfs_rev = 0;
+            chartType = 2;
 
-            Nullable<bool> result = dlg.ShowDialog();
+            cs.xmax = 20;
+            cs.xmin = 10;
 
-            // Process open file dialog box results
-            busyWindow bw = new busyWindow();
-            bw.Background = cset.backGroundColor;
-            bw.Show();
+            c4.Add(0.94);    // see Montgomery, Intro stats w/statistical process control.
+            c4.Add(0.9515);
+            c4.Add(0.9594);
+            c4.Add(0.9650);
+            c4.Add(0.9693);
+            c4.Add(0.9727);
+            c4.Add(0.9754);
+            c4.Add(0.9776);
+            c4.Add(0.9794);
+            c4.Add(0.9810);
+            c4.Add(0.9823);
+            c4.Add(0.9835);
+            c4.Add(0.9845);
+            c4.Add(0.9854);
+            c4.Add(0.9862);
+            c4.Add(0.9869);
+            c4.Add(0.9876);
+            c4.Add(0.9882);
+            c4.Add(0.9887);
+            c4.Add(0.9892);
+            c4.Add(0.9896);
+            c4.Add(0.9901);
+            c4.Add(0.9905);
+            c4.Add(0.9908);
+            c4.Add(0.9912);
+            c4.Add(0.9915);
+            c4.Add(0.9917);
+            c4.Add(0.9920);
+            c4.Add(0.9922);
+            c4.Add(0.9925);
+            c4.Add(0.9927);
+            c4.Add(0.9929);
+            c4.Add(0.9931);
+            c4.Add(0.9933);
+            c4.Add(0.9935);
+            c4.Add(0.9936);
+            c4.Add(0.9938);
+            c4.Add(0.9939);
+            c4.Add(0.9941);
+            c4.Add(0.9942);
+            c4.Add(0.9944);
+            c4.Add(0.9945);
+            c4.Add(0.9946);
+            c4.Add(0.9947);
+            c4.Add(0.9948);
+            c4.Add(0.9949);
 
-            if (result == true)
+            /* S593 Gage R&R */
+            d2.Add(1.128);     // these are the coefficients for the table, see quick references item d2 for compilation and explanation
+            d2.Add(1.128);
+            d2.Add(1.693);     // default values, from table, n=2 <= 15
+            d2.Add(2.059);
+
+            d2_x.Add(0);
+            d2_x.Add(0.709);
+            d2_x.Add(0.524);
+            d2_x.Add(0.446);
+            d2_x.Add(0.403);
+            d2_x.Add(0.375);
+            d2_x.Add(0.353);
+            d2_x.Add(0.338);
+            d2_x.Add(0.325);
+            d2_x.Add(0.314);
+            d2_x.Add(0.306);
+            d2_x.Add(0.298);
+            d2_x.Add(0.292);
+            d2_x.Add(0.286);
+            d2_x.Add(0.281);
+            d2_x.Add(0.277);
+            d2_x.Add(0.273);
+            d2_x.Add(0.269);
+            d2_x.Add(0.266);
+            d2_x.Add(0.263);
+            d2_x.Add(0.26);
+            d2_x.Add(0.257);
+            d2_x.Add(0.255);
+            d2_x.Add(0.253);
+            d2_x.Add(0.25);
+
+            /* end S593 Gage R&R Initializations */
+
+            cw = new colorSettingsWindow(cset, sBrush);
+        }
+
+        ~MainWindow()
+        {
+            
+            if ((srd != null) && (debugLog))
             {
                 try
                 {
-                    openFile(dlg.FileNames, bw, false);
-                    
-                    bw.Close();
+                    srd.Close();
                 }
-                catch (Exception)
+                catch
                 {
-                   MessageBox.Show("Error opening datalog file", "File opening error", MessageBoxButton.OK);
-                   this.Cursor = Cursors.Arrow;
-
-                    bw.Close();
-                }
-
-                
-            }
-            else
-            {
-                bw.Close();
-            }
-            
-            this.Cursor = Cursors.Arrow;
-
-
-            int count = 0;
-            foreach (logData ld1 in logFileData)
-            {
-                ld1.id = count;
-                count++;
-            }
-        }
-        
-
-        private void listView1_SelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-
-        }
-
-        private void testNameCombo_SelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-
-        }
-
-        private void partNumCombo_SelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-
-        }
-
-        private void chartZoomSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
-        {
-
-        }
-
-        public void ExportToPng(Uri path, Canvas surface)
-        {
-            if (path == null) return;
-
-            // Save current canvas transform
-            Transform transform = surface.LayoutTransform;
-            // reset current transform (in case it is scaled or rotated)
-            surface.LayoutTransform = null;
-
-            // Get the size of canvas
-            Size size = new Size(surface.Width, surface.Height);
-            // Measure and arrange the surface
-            // VERY IMPORTANT
-            surface.Measure(size);
-            surface.Arrange(new Rect(size));
-
-            // Create a render bitmap and push the surface to it
-            RenderTargetBitmap renderBitmap =
-                new RenderTargetBitmap(
-                    (int)size.Width,
-                    (int)size.Height,
-                    96d,
-                    96d,
-                    PixelFormats.Pbgra32);
-            renderBitmap.Render(surface);
-
-            // Create a file stream for saving image
-            using (FileStream outStream = new FileStream(path.LocalPath, FileMode.Create))
-            {
-                // Use png encoder for our data
-                PngBitmapEncoder encoder = new PngBitmapEncoder();
-                // push the rendered bitmap to it
-                encoder.Frames.Add(BitmapFrame.Create(renderBitmap));
-                // save the data to the stream
-                encoder.Save(outStream);
-            }
-
-            // Restore previously saved layout
-            surface.LayoutTransform = transform;
-        }
-
-        private void button1_Click(object sender, RoutedEventArgs e)
-        {
-            PrintDialog printDlg = new PrintDialog();
-            Nullable<bool> ret=printDlg.ShowDialog();
-
-            if (ret == true)
-            {
-                printDlg.PrintVisual(this.gridChart, "printing chart");
-            }
-
-            
-
-        }
-
-        private void chartSaveBTN_Click(object sender, RoutedEventArgs e)
-        {
-            headerData hd = new headerData();
-            try
-            {
-                hd = (headerData)testSelDataGrid.SelectedItem;
-            }
-            catch (InvalidCastException)
-            {
-                hd.tnum = "-1";
-            }
-            if (hd == null) return;
-
-            // Make sure chart exists
-            if (Convert.ToDouble(hd.tnum) >= 0)
-            {
-                RenderTargetBitmap rtb = new RenderTargetBitmap((int)this.gridChart.ActualWidth, (int)this.gridChart.ActualHeight, 96d, 96d, PixelFormats.Pbgra32);
-                rtb.Render(gridChart);
-                Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
-
-                dlg.DefaultExt = "*.png";
-                dlg.Filter = "PNG Bitmap (*.png)|*.png";
-
-                dlg.FileName = hd.tName;
-
-                Nullable<bool> result = dlg.ShowDialog();
-
-                // Process save file dialog box results
-                if (result == true)
-                {
-                    using (FileStream outStream = new FileStream(dlg.FileName, FileMode.Create))
-                    {
-                        // Use png encoder for our data
-                        PngBitmapEncoder encoder = new PngBitmapEncoder();
-                        // push the rendered bitmap to it
-                        encoder.Frames.Add(BitmapFrame.Create(rtb));
-                        // save the data to the stream
-                        encoder.Save(outStream);
-                    }
-                }
-            }
-        }
-
-        private void numBinsTB_TextChanged(object sender, TextChangedEventArgs e)
-        {
-        }
-
-        private void xChartMinTB_TextChanged(object sender, TextChangedEventArgs e)
-        {
-        }
-
-        private void xChartMaxTB_TextChanged(object sender, TextChangedEventArgs e)
-        {
-
-        }
-
-        private void setXChartMinBTN_Click(object sender, RoutedEventArgs e)
-        {
-        }
-
-        private void setXChartMaxBTN_Click(object sender, RoutedEventArgs e)
-        {
-        }
-
-        private void textBox1_TextChanged(object sender, TextChangedEventArgs e)
-        {
-        }
-
-        private void button2_Click(object sender, RoutedEventArgs e)
-        {
-        }
-
-        private void button3_Click(object sender, RoutedEventArgs e)
-        {
-        }
-
-        private void LineSeries_MouseDown(object sender, MouseButtonEventArgs e)
-        {
-            int idx = 0;
-            LineSeries l = sender as LineSeries;
-            DataPoint dp = l.SelectedItem as DataPoint;
-
-        }
-
-        private void numBinsTB_KeyDown(object sender, KeyEventArgs e)
-        {
-        }
-
-        private void numBinsTB_TextInput(object sender, TextCompositionEventArgs e)
-        {
-
-        }
-
-        private void chart1_MouseDown(object sender, MouseButtonEventArgs e)
-        {
-        }
-
-        private void chartUpBTN_Click(object sender, RoutedEventArgs e)
-        {
-        }
-
-        private void chartDownBTN_Click(object sender, RoutedEventArgs e)
-        {
-        }
-
-        private void treeView1_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
-        {
-        }
-
-        private void chartHistoCM_Clicked(object sender, RoutedEventArgs e)
-        {
-            TB_chartHisto.IsChecked = true;
-            TB_charTLine.IsChecked = false;
-            TB_chartScatter.IsChecked = false;
-            TB_chartXvY.IsChecked = false;
-            TB_chartDelta.IsChecked = false;
-
-            if (chartType == 5)
-            {
-                chartType = 2;
-                lx.Interval = null;
-                ly.Interval = null;
-                try
-                {
-                    lx.Minimum = null;
-                    lx.Maximum = null;
-                }
-                catch (Exception ex)
-                {
-                    lx.Maximum = null;
-                    lx.Minimum = null;
-                }
-                try
-                {
-                    ly.Minimum = null;
-                    ly.Maximum = null;
 
                 }
-                catch (Exception ex)
-                {
-                    ly.Maximum = null;
-                    ly.Minimum = null;
-
-                }
-
-                TB_zoomToLimits.IsChecked = false;
-                TB_zoomToData.IsChecked = true;
-
-                zoomToLimits = false;
-
-                updateChartSel(chart1, true);
-
-            }
-            else if (chartType != 2)
-            {
-                chartType = 2;
-
-                double xmin = (double)ly.ActualMinimum;
-                double xmax = (double)ly.ActualMaximum;
-
-                ly.Minimum = null;
-                ly.Maximum = null;
-
-                lx.Interval = null;
-                ly.Interval = null;
-
-                updateChartSel(chart1, true, xmin, xmax, double.NaN, double.NaN);
-
-            }
-            else
-            {
-                chartType = 2;
-                updateChartSel(chart1, true);
-
-            }
-
-            
-
-
-        }
-
-        private void chartLineCM_Clicked(object sender, RoutedEventArgs e)
-        {
-            TB_chartHisto.IsChecked = false;
-            TB_charTLine.IsChecked = true;
-            TB_chartScatter.IsChecked = false;
-            TB_chartXvY.IsChecked = false;
-            TB_chartDelta.IsChecked = false;
-
-            if (chartType == 2)
-            {
-                double tmin;
-                double tmax;
-                tmin = (double)lx.ActualMinimum;
-                tmax = (double)lx.ActualMaximum;
-
-                lx.Minimum = null;
-                lx.Maximum = null;
-                lx.Interval = null;
-                ly.Interval = null;
-
-
-                chartType = 1;
-
-                updateChartSel(chart1, true, double.NaN, double.NaN, tmin, tmax);
-
-            }
-            else
-            {
-                chartType = 1;
-                updateChartSel(chart1, true);
-
             }
         }
 
-        private void zoomToLimitsCM_Clicked(object sender, RoutedEventArgs e)
-        {
-            zoomToLimits = true;
-
-            // Remove any existing boxes.
-            Canvas v5c = (Canvas)chart1.Template.FindName("ChartSelectCanvas", chart1);
-            v5c.Children.Clear();
-
-            this.Cursor = Cursors.Wait;
-            tabControl5.SelectedIndex = 0;
-
-            if (zoomToLimits)
-            {
-                headerData th = (headerData)testSelDataGrid.SelectedItem;
-                if (th != null)
-                {
-                    if (chartType == 1 || chartType == 3)
-                    {
-                        if(testSelDataGrid.SelectedItems.Count <2)
-                           {
-                               if (th.llim < th.ulim)
-                               {
-                                   double borderWidth = (th.ulim - th.llim) *0.08;
-
-                                   
-
-                                       lx.Minimum = null;
-                                       lx.Maximum = null;
-
-                                       ly.Minimum = null;
-                                       ly.Maximum = null;
-
-                                       ly.Minimum = th.llim - borderWidth;
-                                       ly.Maximum = th.ulim + borderWidth;
-                                  
-
-                               }
-                               else
-                               {
-                                   lx.Minimum = null;
-                                   lx.Maximum = null;
-
-                                   ly.Minimum = null;
-                                   ly.Maximum = null;
-
-                                   double borderWidth2 = (th.llim - th.ulim) * 0.15;
-
-                                   ly.Minimum = th.ulim;
-                                   ly.Maximum = th.llim;
-
-
-
-                               }
-                               updateChartSel(chart1, true, double.NaN, double.NaN, th.llim, th.ulim);
-                           }
-                           else
-                           {
-                               updateChartSel(chart1, true);
-                           }
-                    }
-                    else if (chartType == 2)
-                    {
-                        if (testSelDataGrid.SelectedItems.Count < 2)
-                           {
-                               if (th.llim < th.ulim)
-                               {
-                                   double borderWidth = (th.ulim - th.llim) * 0.08;
-
-                                   
-                                       lx.Minimum = null;
-                                       lx.Maximum = null;
-
-                                       ly.Minimum = null;
-                                       ly.Maximum = null;
-
-                                       lx.Minimum = th.llim - borderWidth;
-                                       lx.Maximum = th.ulim + borderWidth;
-
-
-                                   
-
-                               }
-                               else
-                               {
-
-                                   lx.Minimum = null;
-                                   lx.Maximum = null;
-
-                                   ly.Minimum = null;
-                                   ly.Maximum = null;
-
-                                   double borderWidth2 = (th.llim - th.ulim) * 0.15;
-
-                                   lx.Minimum = th.ulim;
-                                   lx.Maximum = th.llim;
-
-                               }
-
-                               updateChartSel(chart1, true, th.llim, th.ulim, double.NaN, double.NaN);
-                           }
-                           else
-                           {
-                               updateChartSel(chart1, true);
-                           }
-                    }
-                }
-
-
-            }
-            else
-            {
-                updateChartSel(chart1, true, double.NaN, double.NaN, double.NaN, double.NaN);
-
-            }
-
-            this.Cursor = Cursors.Arrow;
-        }
-
-        private void zoomToDataBTN_Click(object sender, RoutedEventArgs e)
-        {
-            zoomToLimits = false;
-
-
-            lx.Minimum = null;
-            lx.Maximum = null;
-
-            ly.Minimum = null;
-            ly.Maximum = null;
-            updateChartSel(chart1, true);
-        }
-
-        private void zoomToDataCM_Clicked(object sender, RoutedEventArgs e)
-        {
-            zoomToLimits = false;
-
-
-            lx.Minimum = null;
-            lx.Maximum = null;
-
-            ly.Minimum = null;
-            ly.Maximum = null;
-            updateChartSel(chart1, true);
-        }
-
-        private void chartHistoCM_Checked(object sender, RoutedEventArgs e)
-        {
-            
-        }
-
-        private void chartCM_saveToPNG(object sender, RoutedEventArgs e)
-        {
-            RenderTargetBitmap rtb = new RenderTargetBitmap((int)this.gridChartContainer.ActualWidth, (int)this.gridChartContainer.ActualHeight, 96d, 96d, PixelFormats.Pbgra32);
-            rtb.Render(gridChartContainer);
-            Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
-
-            dlg.DefaultExt = "*.png";
-            dlg.Filter = "PNG Bitmap (*.png)|*.png";
-
-            dlg.FileName = chart1.Title.ToString();
-
-            Nullable<bool> result = dlg.ShowDialog();
-
-            // Process save file dialog box results
-            if (result == true)
-            {
-                using (FileStream outStream = new FileStream(dlg.FileName, FileMode.Create))
-                {
-                    // Use png encoder for our data
-                    PngBitmapEncoder encoder = new PngBitmapEncoder();
-                    // push the rendered bitmap to it
-                    encoder.Frames.Add(BitmapFrame.Create(rtb));
-                    // save the data to the stream
-                    encoder.Save(outStream);
-                }
-            }
-        }
-
-        private void chartCM_printChart(object sender, RoutedEventArgs e)
-        {
-            PrintDialog printDlg = new PrintDialog();
-            Nullable<bool> ret = printDlg.ShowDialog();
-
-            if (ret == true)
-            {
-                printDlg.PrintVisual(this.gridChartContainer, "printing chart");
-            }
-        }
-
-        private void chartCM_options(object sender, RoutedEventArgs e)
-        {
-            vfSettingsWindow vSW = new vfSettingsWindow();
-            vSW.ShowDialog();
-        }
-
-        private void selView_CurrentChanged(object sender, EventArgs e)
+        private void UpdateLicense()
         {
         }
 
-        private void testView_CurrentChanged(object sender, EventArgs e)
+        /// <summary>
+        ///  Set background user interface color
+        /// </summary>
+        /// <param name="backgroundBrush"></param>
+        public void setBackground(Brush backgroundBrush)
         {
-            updateChartSel(chart1, true, lx.ActualMinimum ?? double.NaN, lx.ActualMaximum ?? double.NaN, ly.ActualMinimum ?? double.NaN, ly.ActualMaximum ?? double.NaN);
+            this.Background = backgroundBrush;
         }
 
-        public bool filterPart(object item)
+        static bool GetIndex(testData td)
         {
-            bool b = false;
-            galmeTec.partData pd = (galmeTec.partData)item;
-
-
-
-            if (filterDialogOpen == false)
+            if (td.tnum == tnum)
             {
-                if (pd.filtered == true)
-                {
-                    b = false;
-                }
-                else
-                {
-                    b = true;
-                }
+                return (true);
             }
-            else
+            else { return (false); }
+        }
+        static bool GetPartIndex(partData pd)
+        {
+            if (pd.deviceNum == deviceNum)
             {
-                b = true;
+                return (true);
             }
-
-
-            return b;
+            else { return (false); }
         }
 
-        public bool filterTest(object item)
+        static bool GetIndex(headerData hd)
         {
-            bool b = true;
-
-            string match = testFilterTB.Text;
-            string[] vals = match.Split(' ');
-            
-            galmeTec.headerData ht = (galmeTec.headerData)item;
-
-            
-
-
-
-            if (filterDialogOpen == false)
+            if (hd.tnum == tnum)
             {
-                if (ht.filtered == true)
-                {
-                    b = false;
-                }
-
-                else
-                {
-                    if (filterByNameRB.IsChecked == true)
-                    {
-                        foreach (var part in vals)
-                        {
-                            String x2 = part.Trim();
-
-                            if (!ht.tName.ToLower().Contains(x2.ToLower()))
-                            {
-                                b = false;
-                            }
-                        }
-                    }
-                    else //filtering by number
-                    {
-                        if (ht.tnum.ToLower().Contains(match.ToLower()))
-                        {
-                            b = true;
-                        }
-                        else
-                        {
-                            b = false;
-                        }
-
-                    }
-
-                }
+                return (true);
             }
-            else
-            {
-                b = true;
-            }
-            return b;
+            else { return (false); }
         }
 
-        public bool filterLimit(object item)
-        {
-            bool b = true;
+        #region Background Workers
+        #region Client Loader
 
-            return b;
-        }
+        private BackgroundWorker worker = null;
+        private BackgroundWorker workerS = null;
 
-        private void listBox1_SelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            this.Cursor = Cursors.Wait;
+        private Socket m_socketServer = null;
+        private Socket m_socketClient = null;
 
-            logIndex = listBox1.SelectedIndex;
+        #endregion
 
-            if (logIndex >= 0)
-            {
-                rrNeedsRefreshed = true;
-                chartNeedsRefreshed = true;
 
-                int GridIndex = selDataGrid.SelectedIndex;
-                int TestIndex = testSelDataGrid.SelectedIndex;
-
-                logFileLastIndex = logFileIndex;
-                logFileIndex = ((logData)listBox1.SelectedItem).id;
-
-                ldPub = ((logData)listBox1.SelectedItem);
-                selView = (ListCollectionView)CollectionViewSource.GetDefaultView(ldPub.pdata);
-                galmeTec.App prog = (galmeTec.App)Application.Current;
-                prog.selView = selView;
-                selView.Refresh();
-
-                testView = (ListCollectionView)CollectionViewSource.GetDefaultView(ldPub.headers);
-                prog.testView = (ListCollectionView)testView;
-                testView.Refresh();
-
-                limitView = new ListCollectionView(ldPub.headers);
-                limitView.Refresh();
-
-
-                if (waferMapMode)
-                {
-                   
-
-                    waferMapCanvas.Children.Clear();
-                    scaleX1 = 1;
-                    scaleY1 = 1;
-                    ScaleTransform myScaleTransform = new ScaleTransform(scaleX1, scaleY1, 0, 0);
-                    waferMapCanvas.RenderTransform = myScaleTransform;
-                    waferMapCanvas.ClipToBounds = true;
-
-                    ScaleTransform myScaleTransformZoom = new ScaleTransform(scaleX1, scaleY1, 0, 0);
-                    waferMapCanvasZoom.RenderTransform = myScaleTransformZoom;
-                    waferMapCanvasZoom.ClipToBounds = true;
-
-
-
-                }
-
-
-                if (ldPub != null)
-                {
-                    
-                    selDataGrid.ItemsSource = selView;
-                    selDataGrid.SelectedIndex = GridIndex;
-                    selView.CurrentChanged += new EventHandler(selView_CurrentChanged);
-                    selView.Filter = new Predicate<Object>(filterPart);
-
-                    testSelDataGrid.ItemsSource = testView;
-                    testView.CurrentChanged += new EventHandler(testView_CurrentChanged);
-
-                    testView.Filter = new Predicate<Object>(filterTest);
-                    
-                    limitTestDG.ItemsSource = limitView;
-                    limitView.Filter = new Predicate<Object>(filterLimit);
-
-                    testFilterApplyBTN_Click(sender, null);
-                }
-
-            }
-
-            testSelDataGrid_SelectionChanged(sender, null);
-
-            this.Cursor = Cursors.Arrow;
-        }
-
-        // redraws the chart (or the wafer map) for the selected tests of the selected data sets
-        private void testSelDataGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            headerData hdata = testSelDataGrid.SelectedItem as headerData;
-
-            // the open box plot follows the selected test
-            if (boxPlotMode && PresentationSource.FromVisual(bp) != null)
-            {
-                bp.draw(bp.canvas1, hdata);
-            }
-
-            if (waferMapMode)
-            {
-                if (wm == null || listBox1.SelectedItems.Count < 1)
-                {
-                    return;
-                }
-                if (waferMapIndex != logFileIndex)
-                {
-                    waferMapCanvas.Children.Clear();
-                    wm.initMap((logData)listBox1.SelectedItem, waferMapCanvas, wMapDisplayState);
-                    waferMapIndex = logFileIndex;
-                }
-                if (wMapDisplayState == 2 && hdata != null)
-                {
-                    waferMapTitle.Text = hdata.tName;
-                    wm.drawMap(waferMapCanvas, hdata.testdata, waferLegendValue_stackPanel, waferLegendColor_stackPanel);
-                }
-                else
-                {
-                    wm.drawMap(waferMapCanvas, waferLegendValue_stackPanel, waferLegendColor_stackPanel, wMapDisplayState);
-                }
-                return;
-            }
-
-            // not docked: the selected tests go to a chart window, a new one each time if chart2NewWindow is set
-            if (!chartDock)
-            {
-                if (hdata != null)
-                {
-                    if (chart2NewWindow || PresentationSource.FromVisual(chw) == null)
-                    {
-                        chw = new chartWindow();
-                        chw.Show();
-                    }
-                    chw.updateChart(testSelDataGrid.SelectedItems.OfType<headerData>().ToList());
-                }
-                return;
-            }
-
-            // remove any selection rectangle on the main chart
-            Canvas selectCanvas = (Canvas)chart1.Template.FindName("ChartSelectCanvas", chart1);
-            if (selectCanvas == null)
-            {
-                return;
-            }
-            selectCanvas.Children.Clear();
-
-            this.Cursor = Cursors.Wait;
-            lx.Minimum = null;
-            lx.Maximum = null;
-            ly.Minimum = null;
-            ly.Maximum = null;
-
-            // zoom to limits: the value axis spans the test limits (one test), else auto scale
-            if (zoomToLimits && hdata != null && testSelDataGrid.SelectedItems.Count < 2 && (chartType == 1 || chartType == 3))
-            {
-                updateChartSel(chart1, true, double.NaN, double.NaN, hdata.ftLow, hdata.ftHi);
-            }
-            else if (zoomToLimits && hdata != null && testSelDataGrid.SelectedItems.Count < 2 && chartType == 2)
-            {
-                updateChartSel(chart1, true, hdata.ftLow, hdata.ftHi, double.NaN, double.NaN);
-            }
-            else
-            {
-                updateChartSel(chart1, true, double.NaN, double.NaN, double.NaN, double.NaN);
-            }
-
-            this.Cursor = Cursors.Arrow;
-        }
-
-        private void chart1_SourceUpdated(object sender, System.Windows.Data.DataTransferEventArgs e)
-        {
-        }
-
-        // redraws the red test-limit markers over the plot area
-        private void chart1_SizeChanged(object sender, SizeChangedEventArgs e)
-        {
-            Canvas c = (Canvas)chart1.Template.FindName("ChartSelectCanvas", chart1);
-            Grid g = (Grid)chart1.Template.FindName("ChartSelectGridContainer", chart1);
-            headerData h = testSelDataGrid.SelectedItem as headerData;
-
-            if (c == null || g == null || h == null || showLimitsMarkersCB.IsChecked != true || chart1.Series.Count < 1 || waferMapMode)
-            {
-                return;
-            }
-            c.Children.Clear();
-            c.Visibility = Visibility.Visible;
-            if (h.ftHi - h.ftLow <= 0)
-            {
-                return;
-            }
-
-            foreach (double lim in new double[] { h.ftLow, h.ftHi })
-            {
-                System.Windows.Shapes.Line l = new System.Windows.Shapes.Line();
-                l.Stroke = Brushes.Crimson;
-                l.StrokeThickness = 2.0;
-
-                if (chartType == 1 || chartType == 3)
-                {
-                    // horizontal line; plot area coordinates count up from the bottom
-                    double top = ((IAxis)ly).GetPlotAreaCoordinate(ly.ActualMaximum).Value;
-                    double y = ((IAxis)ly).GetPlotAreaCoordinate(lim).Value;
-                    if (y < 0 || y > top)
-                    {
-                        continue;
-                    }
-                    l.X1 = 0;
-                    l.X2 = g.ActualWidth;
-                    l.Y1 = top - y;
-                    l.Y2 = top - y;
-                }
-                else if (chartType == 2)
-                {
-                    // vertical line
-                    double right = ((IAxis)lx).GetPlotAreaCoordinate(lx.ActualMaximum).Value;
-                    double x = ((IAxis)lx).GetPlotAreaCoordinate(lim).Value;
-                    if (x < 0 || x > right)
-                    {
-                        continue;
-                    }
-                    l.X1 = x;
-                    l.X2 = x;
-                    l.Y1 = 0;
-                    l.Y2 = g.ActualHeight;
-                }
-                else
-                {
-                    return;
-                }
-                c.Children.Add(l);
-            }
-        }
-
-        private void CheckBox_Checked(object sender, RoutedEventArgs e)
-        {
-
-        }
-
-        private void scrollBar1_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
-        {
-           logData ld = new logData();
-           ld = (logData)listBox1.SelectedItem;
-
-           if (ld != null)
-               dataGrid1.ItemsSource = ld.pdata[0].tdata;
-        }
-
-        public void initPartData(int partIndex)
-        {
-            this.Cursor = Cursors.Wait;
-
-            logData ld = new logData();
-
-            chartRedraw = false;
-            int GridIndex = dataGrid1.SelectedIndex;
-
-            ld = (logData)listBox1.SelectedItem;
-            if (ld != null)
-                if (ld.pdata.Count > 0)
-                {
-                    dataGrid1.ItemsSource = ld.pdata[partIndex].tdata;
-                    dataGrid1.SelectedIndex = GridIndex;
-
-                    int i = ld.pdata[partIndex].bin;
-                    string result = ld.pdata[partIndex].result;
-                    if (result == "P")
-                    {
-                        result = "PASS";
-                    }
-                    else if (result == "F")
-                    {
-                        result = "FAIL";
-                    }
-
-                    chartRedraw = true;
-
-                    pIndex = partIndex;
-                }
-                
-
-            
-            this.Cursor = Cursors.Arrow;
-
-        }
-
-        private void partNumPrevBTN(object sender, RoutedEventArgs e)
-        {
-
-            //save index so a redraw doesn't change the data grid selection.
-            this.Cursor = Cursors.Wait;
-            chartRedraw = false;
-            int GridIndex = dataGrid1.SelectedIndex;
-
-            logData ld = new logData();
-            ld = (logData)listBox1.SelectedItem;
-
-            int PLIdx = pIndex-1;
-
-            if ((ld != null) && (PLIdx < ld.pdata.Count) && (PLIdx >=0))
-            {
-                while (PLIdx >= 0 && ld.pdata[PLIdx].filtered)
-                    PLIdx--;
-                if (PLIdx < 0)
-                    PLIdx = pIndex;
-
-                if (ld != null)
-                {
-                    dataGrid1.ItemsSource = ld.pdata[PLIdx].tdata;
-                    pIndex = PLIdx;
-                    dataGrid1.SelectedIndex = GridIndex;
-                }
-
-                int i = ld.pdata[PLIdx].bin;
-                string result = ld.pdata[PLIdx].result;
-                if (result == "P")
-                {
-                    result = "PASS";
-                }
-                else if (result == "F")
-                {
-                    result = "FAIL";
-                }
-            }
-            chartRedraw = true;
-
-            this.Cursor = Cursors.Arrow;
-
-        }
-
-        private void partNumNextBTN(object sender, RoutedEventArgs e)
-        {
-        }
-
-        private void partNumTB_KeyDown(object sender, KeyEventArgs e)
-        {
-
-        }
-
-
+        #endregion background workers
     }
-
-    
 }
