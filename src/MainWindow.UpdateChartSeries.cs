@@ -30,7 +30,7 @@ using System.Windows.Forms;
 /// <summary>
 /// Interaction logic for MainWindow.xaml
 /// </summary>
-public partial class MainWindow : Window, IComponentConnector, IStyleConnector
+public partial class MainWindow : Window
      {
 
         

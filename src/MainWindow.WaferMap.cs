@@ -16,7 +16,7 @@ namespace galmeTec
     /// <summary>
     /// Interaction logic for MainWindow.xaml
     /// </summary>
-    public partial class MainWindow : Window, IComponentConnector, IStyleConnector
+    public partial class MainWindow : Window
     {
         // GageRR Stuff ***********************************************
         private void ccClicked(object sender, RoutedEventArgs e)
