@@ -399,10 +399,10 @@ public partial class MainWindow : Window
                                          {
                                              if (zoomToLimits)
                                              {
-                                                 ly.Maximum = (double)ymax + (double)(Math.Abs((double)ymax - (double)ymin) * .08);
+                                                 ly.Maximum = ymax + (Math.Abs(ymax - ymin) * .08);
                                              }
                                              else
-                                                ly.Maximum = (double)ymax;
+                                                ly.Maximum = ymax;
                                          }
                                          if (double.IsNaN(ymin) == true)
                                              ly.Minimum = null;
@@ -410,9 +410,9 @@ public partial class MainWindow : Window
                                          {
                                              
                                              if(zoomToLimits)
-                                                ly.Minimum = (double)ymin - (double)(Math.Abs((double)ymax - (double)ymin) * .08);
+                                                ly.Minimum = ymin - (Math.Abs(ymax - ymin) * .08);
                                              else
-                                                ly.Minimum = (double)ymin;
+                                                ly.Minimum = ymin;
 
                                              if ((ly.Maximum - ly.Minimum) == 0)
                                              {
@@ -574,7 +574,7 @@ public partial class MainWindow : Window
 
                                         Double partmin = chData.Select(parts => parts.deviceNum).Min();
                                         Double partmax = chData.Select(parts => parts.deviceNum).Max();
-                                        double span = (double)partmax - (double)partmin;
+                                        double span = partmax - partmin;
 
                                          if (span <= 0) lx.Interval = null;
                                          else if (span < 10) lx.Interval = 1;
@@ -649,9 +649,9 @@ public partial class MainWindow : Window
                                          else
                                          {
                                              if (zoomToLimits)
-                                                 ly.Maximum = (double)ymax + (Math.Abs((double)ymax - (double)ymin) * 0.08);
+                                                 ly.Maximum = ymax + (Math.Abs(ymax - ymin) * 0.08);
                                              else
-                                                ly.Maximum = (double)ymax;
+                                                ly.Maximum = ymax;
                                          }
                                          if (double.IsNaN(ymin) == true)
                                              ly.Minimum = null;
@@ -659,9 +659,9 @@ public partial class MainWindow : Window
                                          {
                                              
                                              if (zoomToLimits)
-                                                ly.Minimum = (double)ymin - (Math.Abs((double)ymax - (double)ymin) * 0.08);
+                                                ly.Minimum = ymin - (Math.Abs(ymax - ymin) * 0.08);
                                              else
-                                                ly.Minimum = (double)ymin;
+                                                ly.Minimum = ymin;
                                              if ((ly.Maximum - ly.Minimum) == 0)
                                              {
                                                  ly.Minimum = null;
@@ -826,8 +826,8 @@ public partial class MainWindow : Window
                                          {
                                              if (zoomToLimits)
                                              {
-                                                 if(xmax < 3.4028234663852886E+38)
-                                                     lx.Maximum = (double)xmax + (Math.Abs((double)xmax - (double)xmin) * 0.08);
+                                                 if(xmax < float.MaxValue)
+                                                     lx.Maximum = xmax + (Math.Abs(xmax - xmin) * 0.08);
                                                  else
                                                     lx.Maximum = null;
                                              }
@@ -843,9 +843,9 @@ public partial class MainWindow : Window
                                              
                                              if (zoomToLimits) 
                                              {
-                                                 if (xmin < 3.4e34 && xmin > -3.4028234663852886E+38)
+                                                 if (xmin < 3.4e34 && xmin > float.MinValue)
                                                  {
-                                                     lx.Minimum = (double)xmin - (Math.Abs((double)xmax - (double)xmin) * 0.08);
+                                                     lx.Minimum = xmin - (Math.Abs(xmax - xmin) * 0.08);
                                                  }
                                                  else
                                                      lx.Minimum = null;
@@ -879,7 +879,7 @@ public partial class MainWindow : Window
                                          }
 
                                          else
-                                             upper = (double)xmax;
+                                             upper = xmax;
                                          if (double.IsNaN(xmin))
                                          {
                                              if ((bool)showStatsCB.IsChecked)
@@ -890,7 +890,7 @@ public partial class MainWindow : Window
                                          }
 
                                          else
-                                             lower = (double)xmin;
+                                             lower = xmin;
 
                                          double range = upper - lower;
                                          if (range == 0)
@@ -939,8 +939,8 @@ public partial class MainWindow : Window
                                          while (k < numbins)
                                          {
                                              chartDataHisto d = new chartDataHisto();
-                                             d.bin = (double)bins[k];
-                                             d.count = (int)binCount2[k];
+                                             d.bin = bins[k];
+                                             d.count = binCount2[k];
                                              chartDataListHisto.Add(d);
                                              k++;
                                          }
@@ -1326,18 +1326,18 @@ public partial class MainWindow : Window
                          else
                          {
                              if (zoomToLimits)
-                                 ly.Maximum = (double)ymax + (Math.Abs((double)ymax - (double)ymin) * 0.08);
+                                 ly.Maximum = ymax + (Math.Abs(ymax - ymin) * 0.08);
                              else
-                                ly.Maximum = (double)ymax; 
+                                ly.Maximum = ymax; 
                          }
                          if (double.IsNaN(ymin) == true)
                              ly.Minimum = null;
                          else
                          {
                              if (zoomToLimits)
-                                ly.Minimum = (double)ymin - (double)(Math.Abs((double)ymax - (double)ymin) * .08);
+                                ly.Minimum = ymin - (Math.Abs(ymax - ymin) * .08);
                              else
-                                 ly.Minimum = (double)ymin; 
+                                 ly.Minimum = ymin; 
                              if ((ly.Maximum - ly.Minimum) == 0)
                              {
                                  ly.Minimum = null;
@@ -1647,18 +1647,18 @@ public partial class MainWindow : Window
                          else
                          {
                              if (zoomToLimits)
-                                 ly.Maximum = (double)ymax + (Math.Abs((double)ymax - (double)ymin) * 0.08);
+                                 ly.Maximum = ymax + (Math.Abs(ymax - ymin) * 0.08);
                              else
-                                ly.Maximum = (double)ymax;
+                                ly.Maximum = ymax;
                          }  
                          if (double.IsNaN(ymin) == true)
                              ly.Minimum = null;
                          else
                          {
                              if (zoomToLimits)
-                                ly.Minimum = (double)ymin - (double)(Math.Abs((double)ymax - (double)ymin) * .08);
+                                ly.Minimum = ymin - (Math.Abs(ymax - ymin) * .08);
                              else
-                                ly.Minimum = (double)ymin;
+                                ly.Minimum = ymin;
                              if ((ly.Maximum - ly.Minimum) == 0)
                              {
                                  ly.Minimum = null;
