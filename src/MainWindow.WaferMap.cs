@@ -328,13 +328,13 @@ namespace galmeTec
             {
                 waferMapCanvas.Opacity = .7;
 
-                Point mousePt = e.GetPosition((IInputElement)waferMapCanvasZoom);
+                Point mousePt = e.GetPosition(waferMapCanvasZoom);
                 waferMapMouseDownPos = mousePt;
                 waferMapMouseDown = true;
             }
             else if (panWaferMapMode)
             {
-                Point mousePt = e.GetPosition((IInputElement)waferMapCanvasZoom);
+                Point mousePt = e.GetPosition(waferMapCanvasZoom);
                 waferMapMouseDownPos = mousePt;
                 waferMapMouseDown = true;
             }
@@ -354,7 +354,7 @@ namespace galmeTec
                     double dx = canvasMove.ActualWidth;
                     double dy = canvasMove.ActualHeight;
                     double scaleFactor = dx / dy;
-                    Point movePt = e.GetPosition((IInputElement)canvasMove);
+                    Point movePt = e.GetPosition(canvasMove);
                     canvasMove.Children.Clear();
                     canvasMove.Opacity = 2.0;
                     Rectangle r = new Rectangle();
@@ -464,7 +464,7 @@ namespace galmeTec
                     Canvas.SetTop(canvasUp, 0);
                     if (wm != null)
                     {
-                        Point upPt = e.GetPosition((IInputElement)canvasUp);
+                        Point upPt = e.GetPosition(canvasUp);
                         x1 = waferMapMouseDownPos.X;
                         y1 = waferMapMouseDownPos.Y;
                         x2 = upPt.X;
@@ -683,10 +683,10 @@ namespace galmeTec
 
         private void filtersClear_Click(object sender, RoutedEventArgs e)
         {
-            double x1 = ((NumericAxis)lx).ActualMinimum ?? double.NaN;
-            double x2 = ((NumericAxis)lx).ActualMaximum ?? double.NaN;
-            double y1 = ((NumericAxis)ly).ActualMinimum ?? double.NaN;
-            double y2 = ((NumericAxis)ly).ActualMaximum ?? double.NaN;
+            double x1 = lx.ActualMinimum ?? double.NaN;
+            double x2 = lx.ActualMaximum ?? double.NaN;
+            double y1 = ly.ActualMinimum ?? double.NaN;
+            double y2 = ly.ActualMaximum ?? double.NaN;
             foreach (logData ld in this.listBox1.SelectedItems)
             {
                 foreach (headerData hd in ld.headers)
@@ -835,23 +835,23 @@ namespace galmeTec
                 chartType = (int)viewType.histogram;
                 try
                 {
-                    ((NumericAxis)lx).Minimum = default(System.Nullable<double>);
-                    ((NumericAxis)lx).Maximum = default(System.Nullable<double>);
+                    lx.Minimum = null;
+                    lx.Maximum = null;
                 }
                 catch (Exception e1)
                 {
-                    ((NumericAxis)lx).Maximum = default(System.Nullable<double>);
-                    ((NumericAxis)lx).Minimum = default(System.Nullable<double>);
+                    lx.Maximum = null;
+                    lx.Minimum = null;
                 }
                 try
                 {
-                    ((NumericAxis)ly).Minimum = default(System.Nullable<double>);
-                    ((NumericAxis)ly).Maximum = default(System.Nullable<double>);
+                    ly.Minimum = null;
+                    ly.Maximum = null;
                 }
                 catch (Exception e1)
                 {
-                    ((NumericAxis)ly).Maximum = default(System.Nullable<double>);
-                    ((NumericAxis)ly).Minimum = default(System.Nullable<double>);
+                    ly.Maximum = null;
+                    ly.Minimum = null;
                 }
 
             }
