@@ -424,28 +424,28 @@ namespace galmeTec
                 resultLf.id = max + 1;
 
                 resultLf.pdata.Clear();
-                List<int> jobindexTable = new List<int>();
-                int jobivar = 0;
+                List<int> newIndexTable = new List<int>();
+                int newIndex = 0;
                 foreach (partData pd in newLf.pdata)
                 {
-                    int temp = jobivar;
+                    int temp = newIndex;
 
                     if (pd.filtered == false)
                     {
-                        temp = jobivar;
+                        temp = newIndex;
                         partData newPd = new partData(pd);
-                        newPd.index = (uint)jobivar;
-                        newPd.deviceNum = jobivar + 1;
+                        newPd.index = (uint)newIndex;
+                        newPd.deviceNum = newIndex + 1;
 
                         resultLf.pdata.Add(newPd);
 
-                        jobivar++;
+                        newIndex++;
                     }
                     else
                     {
                         temp = -1;
                     }
-                    jobindexTable.Add(temp);
+                    newIndexTable.Add(temp);
                     
                 }
                 foreach (headerData he in newLf.headers)
@@ -456,7 +456,7 @@ namespace galmeTec
                         if (newLf.pdata[(int)tdata.index].filtered == false)
                         {
                             testData3 newTdata = new testData3(tdata);
-                            newTdata.index = (uint)jobindexTable[(int)tdata.index];
+                            newTdata.index = (uint)newIndexTable[(int)tdata.index];
                             resultLf.headers[he.index].testdata.Add(newTdata);
                         }
                     }
