@@ -442,8 +442,8 @@ namespace galmeTec
             zoomToLimits = true;
 
             // Remove any existing boxes.
-            Canvas v5c = (Canvas)chart1.Template.FindName("ChartSelectCanvas", chart1);
-            v5c.Children.Clear();
+            Canvas selectCanvas = (Canvas)chart1.Template.FindName("ChartSelectCanvas", chart1);
+            selectCanvas.Children.Clear();
 
             this.Cursor = Cursors.Wait;
             tabControl5.SelectedIndex = 0;
@@ -754,7 +754,7 @@ namespace galmeTec
                 selView.Refresh();
 
                 testView = (ListCollectionView)CollectionViewSource.GetDefaultView(ldPub.headers);
-                prog.testView = (ListCollectionView)testView;
+                prog.testView = testView;
                 testView.Refresh();
 
                 limitView = new ListCollectionView(ldPub.headers);
