@@ -19,8 +19,8 @@ namespace galmeTec
             stats_struct a, b, e, i;
             double v = 0;
             List<stats> Stats = new List<stats>();
-            int x = 0, y = 0;
-            string str = "", str1 = "", str2 = "";
+            int seriesIndex = 0, fileCount = 0;
+            string seriesName = "", seriesName2 = "", seriesName3 = "";
             if (filteringActive == true) return;
 
 
@@ -251,7 +251,7 @@ namespace galmeTec
                                     }
                                 }
                             }
-                            int hd = 0;
+                            int statsIndex = 0;
                             foreach (logData ld in listBox1.SelectedItems)
                             {
                                 dlog("chart update main log file loop, name = " + ld.logFileName);
@@ -468,8 +468,8 @@ namespace galmeTec
                                                     }
                                                     else
                                                         chart1.Title = ld.logFileName;
-                                                    str = ld.userName;
-                                                    str1 = hd1.tnum + " " + hd1.tName;
+                                                    seriesName = ld.userName;
+                                                    seriesName2 = hd1.tnum + " " + hd1.tName;
                                                 }
                                                 else if (listBox1.SelectedItems.Count > 1 && testSelDataGrid.SelectedItems.Count > 1)
                                                 {
@@ -482,9 +482,9 @@ namespace galmeTec
                                                     else
                                                         userName = ld.logFileName;
                                                     lineseries.Title = userName + " " + hd1.tnum + " " + hd1.tName;
-                                                    chart1.Title = str2;
-                                                    str = userName;
-                                                    str1 = hd1.tnum + " " + hd1.tName;
+                                                    chart1.Title = seriesName3;
+                                                    seriesName = userName;
+                                                    seriesName2 = hd1.tnum + " " + hd1.tName;
                                                 }
 
                                                 else
@@ -496,10 +496,10 @@ namespace galmeTec
                                                     }
                                                     else
                                                         chart1.Title = ld.logFileName;
-                                                    str = ld.userName;
-                                                    str1 = hd1.tnum + " " + hd1.tName;
+                                                    seriesName = ld.userName;
+                                                    seriesName2 = hd1.tnum + " " + hd1.tName;
                                                 }
-                                                dlog("seriesName = " + str + " seriesName2 = " + str1);
+                                                dlog("seriesName = " + seriesName + " seriesName2 = " + seriesName2);
                                                 lineseries.DependentValuePath = "value";
                                                 lineseries.IndependentValuePath = "deviceNum";
                                                 lineseries.ItemsSource = chData;
@@ -507,10 +507,10 @@ namespace galmeTec
                                                 if (ld.seriesColor != null && testSelDataGrid.SelectedItems.Count < 2)
                                                     lineDataPointStyle1.Setters.Add(new Setter(Control.BackgroundProperty, ld.seriesColor));
                                                 else
-                                                    lineDataPointStyle1.Setters.Add(new Setter(Control.BackgroundProperty, sBrush[x]));
+                                                    lineDataPointStyle1.Setters.Add(new Setter(Control.BackgroundProperty, sBrush[seriesIndex]));
 
-                                                dlog("series index = " + x);
-                                                dlog("series color = " + sBrush[x].ToString());
+                                                dlog("series index = " + seriesIndex);
+                                                dlog("series color = " + sBrush[seriesIndex].ToString());
 
                                                 if (RB_dpNever.IsChecked == true)
                                                 {
@@ -680,8 +680,8 @@ namespace galmeTec
                                                     }
                                                     else
                                                         scatterseries.Title = ld.logFileName;
-                                                    str = scatterseries.Title.ToString();
-                                                    str1 = hd1.tName;
+                                                    seriesName = scatterseries.Title.ToString();
+                                                    seriesName2 = hd1.tName;
                                                     chart1.Title = hd1.tnum + " " + hd1.tName;
                                                 }
                                                 else if (listBox1.SelectedItems.Count > 1 && testSelDataGrid.SelectedItems.Count > 1)
@@ -695,9 +695,9 @@ namespace galmeTec
                                                     else
                                                         userName = ld.logFileName;
                                                     scatterseries.Title = userName + " " + hd1.tnum + " " + hd1.tName;
-                                                    chart1.Title = str2;
-                                                    str = scatterseries.Title.ToString();
-                                                    str1 = "";
+                                                    chart1.Title = seriesName3;
+                                                    seriesName = scatterseries.Title.ToString();
+                                                    seriesName2 = "";
                                                 }
                                                 else
                                                 {
@@ -708,8 +708,8 @@ namespace galmeTec
                                                     }
                                                     else
                                                         chart1.Title = ld.logFileName;
-                                                    str = scatterseries.Title.ToString();
-                                                    str1 = "";
+                                                    seriesName = scatterseries.Title.ToString();
+                                                    seriesName2 = "";
                                                 }
                                                 scatterseries.DependentValuePath = "value";
                                                 scatterseries.IndependentValuePath = "deviceNum";
@@ -718,7 +718,7 @@ namespace galmeTec
                                                 if (ld.seriesColor != null && testSelDataGrid.SelectedItems.Count < 2)
                                                     scatterDataPointStyle1.Setters.Add(new Setter(Control.BackgroundProperty, ld.seriesColor));
                                                 else
-                                                    scatterDataPointStyle1.Setters.Add(new Setter(Control.BackgroundProperty, sBrush[x]));
+                                                    scatterDataPointStyle1.Setters.Add(new Setter(Control.BackgroundProperty, sBrush[seriesIndex]));
                                                 if (RB_dpNever.IsChecked == true)
                                                 {
                                                     scatterDataPointStyle1.Setters.Add(new Setter(Control.TemplateProperty, null));
@@ -800,7 +800,7 @@ namespace galmeTec
                                                     ly.ShowGridLines = false;
                                                 }
                                                 chartTemp.Series.Add(scatterseries);
-                                                str = scatterseries.Title.ToString();
+                                                seriesName = scatterseries.Title.ToString();
 
 
 
@@ -876,7 +876,7 @@ namespace galmeTec
                                                 {
                                                     if (showStatsCB.IsChecked == true)
                                                     {
-                                                        xmax1 = Stats[hd].max;
+                                                        xmax1 = Stats[statsIndex].max;
                                                     }
                                                     else
                                                     {
@@ -895,7 +895,7 @@ namespace galmeTec
                                                 {
                                                     if (showStatsCB.IsChecked == true)
                                                     {
-                                                        xmin1 = Stats[hd].min;
+                                                        xmin1 = Stats[statsIndex].min;
                                                     }
                                                     else
                                                     {
@@ -974,8 +974,8 @@ namespace galmeTec
                                                     }
                                                     else
                                                         chart1.Title = ld.logFileName;
-                                                    str = ld.userName;
-                                                    str1 = hd1.tnum + " " + hd1.tName;
+                                                    seriesName = ld.userName;
+                                                    seriesName2 = hd1.tnum + " " + hd1.tName;
                                                 }
                                                 else if (listBox1.SelectedItems.Count > 1 && testSelDataGrid.SelectedItems.Count > 1)
                                                 {
@@ -988,9 +988,9 @@ namespace galmeTec
                                                     else
                                                         userName = ld.logFileName;
                                                     columnseries.Title = userName + " " + hd1.tnum + " " + hd1.tName;
-                                                    chart1.Title = str2;
-                                                    str = userName;
-                                                    str1 = hd1.tnum + " " + hd1.tName;
+                                                    chart1.Title = seriesName3;
+                                                    seriesName = userName;
+                                                    seriesName2 = hd1.tnum + " " + hd1.tName;
                                                 }
                                                 else
                                                 {
@@ -1001,8 +1001,8 @@ namespace galmeTec
                                                     }
                                                     else
                                                         chart1.Title = ld.logFileName;
-                                                    str = ld.userName;
-                                                    str1 = hd1.tnum + " " + hd1.tName;
+                                                    seriesName = ld.userName;
+                                                    seriesName2 = hd1.tnum + " " + hd1.tName;
                                                 }
                                                 columnseries.DependentValuePath = "count";
                                                 columnseries.IndependentValuePath = "bin";
@@ -1012,7 +1012,7 @@ namespace galmeTec
                                                 if (ld.seriesColor != null && testSelDataGrid.SelectedItems.Count < 2)
                                                     columnDataPointStyle1.Setters.Add(new Setter(Control.BackgroundProperty, ld.seriesColor));
                                                 else
-                                                    columnDataPointStyle1.Setters.Add(new Setter(Control.BackgroundProperty, sBrush[x]));
+                                                    columnDataPointStyle1.Setters.Add(new Setter(Control.BackgroundProperty, sBrush[seriesIndex]));
                                                 columnseries.DataPointStyle = columnDataPointStyle1;
                                                 ly.Orientation = AxisOrientation.Y;
                                                 ly.Title = "Count";
@@ -1122,26 +1122,26 @@ namespace galmeTec
 
 
                                                 Paragraph p = new Paragraph();
-                                                Run r1 = new Run(str + "\n");
+                                                Run r1 = new Run(seriesName + "\n");
                                                 r1.TextDecorations = TextDecorations.Underline;
                                                 r1.FontStyle = FontStyles.Normal;
                                                 if (ld.seriesColor == null || testSelDataGrid.SelectedItems.Count > 1)
                                                 {
-                                                    r1.Foreground = sBrush[x];
+                                                    r1.Foreground = sBrush[seriesIndex];
                                                 }
                                                 else
                                                 {
                                                     r1.Foreground = ld.seriesColor;
                                                 }
                                                 p.Inlines.Add(r1);
-                                                if (str1.Count() > 0)
+                                                if (seriesName2.Count() > 0)
                                                 {
-                                                    Run ur1 = new Run(str1 + "\n");
+                                                    Run ur1 = new Run(seriesName2 + "\n");
 
                                                     ur1.FontStyle = FontStyles.Normal;
                                                     if (ld.seriesColor == null || testSelDataGrid.SelectedItems.Count > 1)
                                                     {
-                                                        ur1.Foreground = sBrush[x];
+                                                        ur1.Foreground = sBrush[seriesIndex];
                                                     }
                                                     else
                                                     {
@@ -1151,12 +1151,12 @@ namespace galmeTec
                                                 }
                                                 if (showStatsCB.IsChecked == true)
                                                 {
-                                                    p.Inlines.Add(new Run("Mean : " + Stats[hd].mean.ToString("G6") + "\n"));
-                                                    p.Inlines.Add(new Run("STDEV : " + Stats[hd].stdev.ToString("G6") + "\n"));
-                                                    p.Inlines.Add(new Run("Minimum : " + Stats[hd].min.ToString("G6") + "\n"));
-                                                    p.Inlines.Add(new Run("Maximum : " + Stats[hd].max.ToString("G6") + "\n"));
-                                                    p.Inlines.Add(new Run("Range : " + Stats[hd].range.ToString("G6") + "\n"));
-                                                    p.Inlines.Add(new Run("Count : " + Stats[hd].count.ToString("G6") + "\n"));
+                                                    p.Inlines.Add(new Run("Mean : " + Stats[statsIndex].mean.ToString("G6") + "\n"));
+                                                    p.Inlines.Add(new Run("STDEV : " + Stats[statsIndex].stdev.ToString("G6") + "\n"));
+                                                    p.Inlines.Add(new Run("Minimum : " + Stats[statsIndex].min.ToString("G6") + "\n"));
+                                                    p.Inlines.Add(new Run("Maximum : " + Stats[statsIndex].max.ToString("G6") + "\n"));
+                                                    p.Inlines.Add(new Run("Range : " + Stats[statsIndex].range.ToString("G6") + "\n"));
+                                                    p.Inlines.Add(new Run("Count : " + Stats[statsIndex].count.ToString("G6") + "\n"));
                                                     p.Inlines.Add(new Run("llim : " + hd1.ftLow.ToString("G6") + "\n"));
                                                     p.Inlines.Add(new Run("Ulim : " + hd1.ftHi.ToString("G6") + "\n\n"));
                                                 }
@@ -1201,26 +1201,26 @@ namespace galmeTec
                                                 }
 
                                                 Paragraph p = new Paragraph();
-                                                Run r1 = new Run(str + "\n");
+                                                Run r1 = new Run(seriesName + "\n");
                                                 r1.TextDecorations = TextDecorations.Underline;
                                                 r1.FontStyle = FontStyles.Normal;
                                                 if (ld.seriesColor == null || testSelDataGrid.SelectedItems.Count > 1)
                                                 {
-                                                    r1.Foreground = sBrush[x];
+                                                    r1.Foreground = sBrush[seriesIndex];
                                                 }
                                                 else
                                                 {
                                                     r1.Foreground = ld.seriesColor;
                                                 }
                                                 p.Inlines.Add(r1);
-                                                if (str1.Count() > 0)
+                                                if (seriesName2.Count() > 0)
                                                 {
-                                                    Run ur1 = new Run(str1 + "\n");
+                                                    Run ur1 = new Run(seriesName2 + "\n");
 
                                                     ur1.FontStyle = FontStyles.Normal;
                                                     if (ld.seriesColor == null || testSelDataGrid.SelectedItems.Count > 1)
                                                     {
-                                                        ur1.Foreground = sBrush[x];
+                                                        ur1.Foreground = sBrush[seriesIndex];
                                                     }
                                                     else
                                                     {
@@ -1230,12 +1230,12 @@ namespace galmeTec
                                                 }
                                                 if (showStatsCB.IsChecked == true)
                                                 {
-                                                    p.Inlines.Add(new Run("Mean : " + Stats[hd].mean.ToString("G6") + "\n"));
-                                                    p.Inlines.Add(new Run("STDEV : " + Stats[hd].stdev.ToString("G6") + "\n"));
-                                                    p.Inlines.Add(new Run("Minimum : " + Stats[hd].min.ToString("G6") + "\n"));
-                                                    p.Inlines.Add(new Run("Maximum : " + Stats[hd].max.ToString("G6") + "\n"));
-                                                    p.Inlines.Add(new Run("Range : " + Stats[hd].range.ToString("G6") + "\n"));
-                                                    p.Inlines.Add(new Run("Count : " + Stats[hd].count.ToString("G6") + "\n"));
+                                                    p.Inlines.Add(new Run("Mean : " + Stats[statsIndex].mean.ToString("G6") + "\n"));
+                                                    p.Inlines.Add(new Run("STDEV : " + Stats[statsIndex].stdev.ToString("G6") + "\n"));
+                                                    p.Inlines.Add(new Run("Minimum : " + Stats[statsIndex].min.ToString("G6") + "\n"));
+                                                    p.Inlines.Add(new Run("Maximum : " + Stats[statsIndex].max.ToString("G6") + "\n"));
+                                                    p.Inlines.Add(new Run("Range : " + Stats[statsIndex].range.ToString("G6") + "\n"));
+                                                    p.Inlines.Add(new Run("Count : " + Stats[statsIndex].count.ToString("G6") + "\n"));
                                                     p.Inlines.Add(new Run("llim : " + hd1.ftLow.ToString("G6") + "\n"));
                                                     p.Inlines.Add(new Run("Ulim : " + hd1.ftHi.ToString("G6") + "\n\n"));
                                                 }
@@ -1249,8 +1249,8 @@ namespace galmeTec
                                     }
 
 
-                                    hd++;
-                                    x++;
+                                    statsIndex++;
+                                    seriesIndex++;
                                     openDlg = false;
 
                                     if (showDataCB.IsChecked == true)
@@ -1259,7 +1259,7 @@ namespace galmeTec
                                         dataGrid3.Items.Refresh();
                                     }
                                 }
-                                y++;
+                                fileCount++;
                             }
 
                         }
@@ -1477,7 +1477,7 @@ namespace galmeTec
                             ls.ItemsSource = chDataXY;
 
                             Style lineDataPointStyle2 = new Style(typeof(ScatterDataPoint));
-                            lineDataPointStyle2.Setters.Add(new Setter(Control.BackgroundProperty, sBrush[x]));
+                            lineDataPointStyle2.Setters.Add(new Setter(Control.BackgroundProperty, sBrush[seriesIndex]));
                             ls.DataPointStyle = lineDataPointStyle2;
                             ly.Orientation = AxisOrientation.Y;
                             ly.Title = ytitle;
@@ -1541,12 +1541,12 @@ namespace galmeTec
                                 ly.ShowGridLines = false;
                             }
                             chartTemp.Series.Add(ls);
-                            str = ls.Title.ToString();
+                            seriesName = ls.Title.ToString();
                             if (Stats1.Count == 2)
                             {
                                 for (int itemp = 0; itemp < 2; itemp++)
                                 {
-                                    textBlock1.Text = str;
+                                    textBlock1.Text = seriesName;
                                     Paragraph p = new Paragraph();
                                     Run r1 = new Run(nameA[itemp] + "\n");
                                     r1.TextDecorations = TextDecorations.Underline;
@@ -1823,7 +1823,7 @@ namespace galmeTec
                             ls.ItemsSource = chDataXY;
 
                             Style lineDataPointStyle2 = new Style(typeof(LineDataPoint));
-                            lineDataPointStyle2.Setters.Add(new Setter(Control.BackgroundProperty, sBrush[x]));
+                            lineDataPointStyle2.Setters.Add(new Setter(Control.BackgroundProperty, sBrush[seriesIndex]));
                             ls.DataPointStyle = lineDataPointStyle2;
                             ly.Orientation = AxisOrientation.Y;
                             ly.Title = hd5.units;
@@ -1869,12 +1869,12 @@ namespace galmeTec
                             ly.Interval = null;
                             ls.IndependentAxis = lx;
                             chartTemp.Series.Add(ls);
-                            str = ls.Title.ToString();
+                            seriesName = ls.Title.ToString();
                             if (Stats1.Count == 2)
                             {
                                 for (int itemp = 0; itemp < 2; itemp++)
                                 {
-                                    textBlock1.Text = str;
+                                    textBlock1.Text = seriesName;
                                     Paragraph p = new Paragraph();
                                     Run r1 = new Run(nameA[itemp] + "\n");
                                     r1.TextDecorations = TextDecorations.Underline;
