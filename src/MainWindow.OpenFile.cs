@@ -121,7 +121,7 @@ namespace galmeTec
                             break;
                         }
 
-                        if (lineMark == 120) // FROGLOG general information (testStation, lotID etc)
+                        if (lineMark == 120) // Eagle (ETS) datalog general information (testStation, lotID etc)
                         {
                             if ((bStr[2] != null))              // Test Platform
                                 tempLogFile.testPlatform = bStr[2];
