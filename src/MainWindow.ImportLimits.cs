@@ -66,17 +66,17 @@ namespace galmeTec
 
                     for (int j = 1; j <= colCount; j++)
                     {
-                        if (((dynamic)range.Value2)[1, j] == null)
+                        if (range.Value2[1, j] == null)
                             continue;
-                        if ((((dynamic)range.Value2)[1, j]).ToLower().Contains("tnum") || ((dynamic)range.Value2)[1, j].ToLower().Contains("test number") || ((dynamic)range.Value2)[1, j].ToLower().Contains("test #"))
+                        if (range.Value2[1, j].ToLower().Contains("tnum") || range.Value2[1, j].ToLower().Contains("test number") || range.Value2[1, j].ToLower().Contains("test #"))
                             tnumHeader = j;
-                        else if ((((dynamic)range.Value2)[1, j]).ToLower().Contains("tname") || ((dynamic)range.Value2)[1, j].ToLower().Contains("test name") || ((dynamic)range.Value2)[1, j].ToLower().Contains("name"))
+                        else if (range.Value2[1, j].ToLower().Contains("tname") || range.Value2[1, j].ToLower().Contains("test name") || range.Value2[1, j].ToLower().Contains("name"))
                             tNameHeader = j;
-                        else if ((((dynamic)range.Value2)[1, j]).ToLower().Contains("unit"))
+                        else if (range.Value2[1, j].ToLower().Contains("unit"))
                             unitHeader = j;
-                        else if ((((dynamic)range.Value2)[1, j]).ToLower().Contains("ulim") || ((dynamic)range.Value2)[1, j].ToLower().Contains("upper lim") || ((dynamic)range.Value2)[1, j].ToLower().Contains("hi limit"))
+                        else if (range.Value2[1, j].ToLower().Contains("ulim") || range.Value2[1, j].ToLower().Contains("upper lim") || range.Value2[1, j].ToLower().Contains("hi limit"))
                             ulimHeader = j;
-                        else if ((((dynamic)range.Value2)[1, j]).ToLower().Contains("llim") || ((dynamic)range.Value2)[1, j].ToLower().Contains("lower lim") || ((dynamic)range.Value2)[1, j].ToLower().Contains("low limit"))
+                        else if (range.Value2[1, j].ToLower().Contains("llim") || range.Value2[1, j].ToLower().Contains("lower lim") || range.Value2[1, j].ToLower().Contains("low limit"))
                             llimHeader = j;
                     }
 
@@ -84,11 +84,11 @@ namespace galmeTec
                     {
                         headerData limit = new headerData();
 
-                        string tnum = Convert.ToString(((dynamic)range.Value2)[row, tnumHeader]);
-                        string tName = (string)((dynamic)range.Value2)[row, tNameHeader];
-                        string unit = (string)((dynamic)range.Value2)[row, unitHeader];
-                        Double ulim = Convert.ToDouble(((dynamic)range.Value2)[row, ulimHeader]);
-                        Double llim = Convert.ToDouble(((dynamic)range.Value2)[row, llimHeader]);
+                        string tnum = Convert.ToString(range.Value2[row, tnumHeader]);
+                        string tName = (string)range.Value2[row, tNameHeader];
+                        string unit = (string)range.Value2[row, unitHeader];
+                        Double ulim = Convert.ToDouble(range.Value2[row, ulimHeader]);
+                        Double llim = Convert.ToDouble(range.Value2[row, llimHeader]);
                         limit.tnum = tnum;
                         limit.tName = tName;
                         limit.ulim = ulim;
