@@ -62,7 +62,7 @@ namespace galmeTec
                     Point clickPt = e.GetPosition(scatter);
                     mouseDownPos = clickPt;
                     ChartSelectCanvas.Visibility = Visibility.Visible;
-                    IComparable posY = ((ScatterSeries)scatter).DependentRangeAxis.GetValueAtPosition(new UnitValue(ChartSelectCanvas.ActualHeight - clickPt.Y, Unit.Pixels));
+                    IComparable posY = scatter.DependentRangeAxis.GetValueAtPosition(new UnitValue(ChartSelectCanvas.ActualHeight - clickPt.Y, Unit.Pixels));
                     IComparable posX = ((IRangeAxis)scatter.IndependentAxis).GetValueAtPosition(new UnitValue(clickPt.X, Unit.Pixels));
                     if (posX != null && posY != null)
                     {
@@ -189,7 +189,7 @@ namespace galmeTec
                         ScatterSeries scatter = (ScatterSeries)chart1.Series[0];
                         Point clickPt = e.GetPosition(scatter);
                         IComparable posX = ((IRangeAxis)scatter.IndependentAxis).GetValueAtPosition(new UnitValue(clickPt.X, Unit.Pixels));
-                        IComparable posY = ((ScatterSeries)scatter).DependentRangeAxis.GetValueAtPosition(new UnitValue(ChartSelectCanvas.ActualHeight - clickPt.Y, Unit.Pixels));
+                        IComparable posY = scatter.DependentRangeAxis.GetValueAtPosition(new UnitValue(ChartSelectCanvas.ActualHeight - clickPt.Y, Unit.Pixels));
                         if (posX != null && posY != null)
                         {
                             z_x2 = (double)posX;

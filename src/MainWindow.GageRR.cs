@@ -437,7 +437,7 @@ namespace galmeTec
       {
         rrDataGrid.ItemsSource = gageView;
 
-        gageView.Filter = new Predicate<object>(filterGage);
+        gageView.Filter = filterGage;
         gageView.Refresh();
       }
       Cursor = Cursors.Arrow;

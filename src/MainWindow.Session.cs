@@ -394,7 +394,7 @@ namespace galmeTec
                         readTime = timeAccumulator;
 
                         lastMarker = headerCount;
-                        progressAccumulator = (double)lastMarker / (double)vfSize;
+                        progressAccumulator = lastMarker / vfSize;
                         percentProgress = progressAccumulator;
                         lastMarker = headerCount;
                         if (readCount == 0)
@@ -411,7 +411,7 @@ namespace galmeTec
 
                         if (progressAccumulator >= val || readCount == 0)
                         {
-                            string s2 = "Yield : " + ((double)(((double)readPass / (double)((pcount + 1)) * 100.0))).ToString("G3");
+                            string s2 = "Yield : " + ((double)readPass / (pcount + 1) * 100.0).ToString("G3");
 
                             bw.label6.Content = "Parts Processed : " + (pcount + 1);
                             bw.label1.Content = "Passing Parts : " + pass;
@@ -648,7 +648,7 @@ namespace galmeTec
                             readTime = timeAccumulator;
 
                             lastMarker = (int)stream.Position;
-                            progressAccumulator = (double)lastMarker / (double)vfileSize;
+                            progressAccumulator = lastMarker / vfileSize;
                             percentProgress = progressAccumulator;
                             lastMarker = stream.Position;
 
@@ -665,7 +665,7 @@ namespace galmeTec
 
                             if (progressAccumulator >= val || readCount == 0)
                             {
-                                string s2 = "Yield : " + ((double)(((double)readPass / (double)((pcount + 1)) * 100.0))).ToString("G3");
+                                string s2 = "Yield : " + ((double)readPass / (pcount + 1) * 100.0).ToString("G3");
 
                                 bw.label6.Content = "Parts Processed : " + (pcount + 1);
                                 bw.label1.Content = "Passing Parts : " + pass;

@@ -242,7 +242,7 @@ namespace galmeTec
             f.dataGrid1.AlternatingRowBackground = cset.gridRowColor;
             f.Background = cset.backGroundColor;
 
-            int tabIndex = (int)tabControl5.SelectedIndex;
+            int tabIndex = tabControl5.SelectedIndex;
 
             if (selView != null)
             {
