@@ -30,7 +30,7 @@ namespace galmeTec
         {
 
             string mergeSaveFileName = string.Empty;
-            int excelExportStage = 0;
+            int mergedCount = 0;
             int deviceNum = 0;
             StreamWriter swr;
             string tempPath = Path.GetTempPath();
@@ -41,7 +41,7 @@ namespace galmeTec
                 foreach (logData ld in listBox1.SelectedItems)
                 {
 
-                    if (excelExportStage == 0)
+                    if (mergedCount == 0)
                     {
                         swr.WriteLine("120,1,\"" + ld.testPlatform + "\",4,9,\"" + ld.lotID + "\",\"<not specified>\",\"\",\"" + ld.testStation + "\",\"" + ld.utilVersion + "\",\"" + ld.fileFormatRevision + "\",");
                         swr.WriteLine("125,P,\"\",\"\",\"\",");
@@ -104,7 +104,7 @@ namespace galmeTec
 
                         swr.WriteLine("130," + pd.site + ",\"" + pd.date + "\",\"" + deviceNum + "\",\"" + pd.result + "\",,," + pd.bin + "," + pd.bin + ",0,");
                     }
-                    excelExportStage++;
+                    mergedCount++;
                     mergeSaveFileName = tmp;
                 }
                 string[] files = { mergeSaveFileName };
@@ -125,12 +125,12 @@ namespace galmeTec
 
         private void mergeFilesSplit()
         {
-            int excelExportStage = 0;
+            int mergedCount = 0;
             double deviceNum = 0;
             logData ld=new logData();
                 foreach (logData ldItem in listBox1.SelectedItems)
                 {
-                    if (excelExportStage == 0)
+                    if (mergedCount == 0)
                     {
 
                         foreach (headerData hd in ldItem.headers)
@@ -160,7 +160,7 @@ namespace galmeTec
                     }
 
 
-                    excelExportStage++;
+                    mergedCount++;
 
                 }
                 logFileData.Add(ld);
