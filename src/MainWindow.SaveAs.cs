@@ -368,9 +368,9 @@ namespace galmeTec
 
                 foreach(logData d1 in listBox1.SelectedItems)
                 {
-                    int autonumrevrun = 1;
+                    int limits_sel = 1;
                     List<stats> st1 = new List<stats>();
-                    st1 = get_stats(d1, autonumrevrun);
+                    st1 = get_stats(d1, limits_sel);
                     int headerIndex = 0;
                     foreach (stats st_1 in st1)
                     {
