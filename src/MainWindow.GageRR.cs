@@ -751,7 +751,7 @@ namespace galmeTec
             System.Threading.Thread.Sleep(10);
           }
           RenderTargetBitmap rtb = new RenderTargetBitmap((int)gridChartContainer.ActualWidth, (int)gridChartContainer.ActualHeight, 96, 96, PixelFormats.Pbgra32);
-          Size abc = new Size(gridChartContainer.ActualWidth, gridChartContainer.ActualHeight);
+          Size chartSize = new Size(gridChartContainer.ActualWidth, gridChartContainer.ActualHeight);
           Rectangle r = new Rectangle
           {
             Width = gridChartContainer.ActualWidth,
@@ -761,8 +761,8 @@ namespace galmeTec
 
           try
           {
-            r.Measure(abc);
-            r.Arrange(new Rect(abc));
+            r.Measure(chartSize);
+            r.Arrange(new Rect(chartSize));
             r.UpdateLayout();
             rtb.Render(r);
           }
