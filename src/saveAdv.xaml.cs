@@ -1287,7 +1287,7 @@ namespace galmeTec
                     }
 
                     //Start Excel and get Application object.
-                    Microsoft.Office.Interop.Excel.Application fExcel = (Microsoft.Office.Interop.Excel.Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                    Microsoft.Office.Interop.Excel.Application fExcel = new Microsoft.Office.Interop.Excel.Application();
                     Workbook fWB = fExcel.Workbooks.Add(missing);
                     Worksheet fSheet = fExcel.ActiveWorkbook.ActiveSheet as Worksheet;
 
@@ -1350,7 +1350,7 @@ namespace galmeTec
                         }
                         catch (Exception)
                         {
-                            rowData[r, 1] = (double)0.0;
+                            rowData[r, 1] = 0.0;
                         }
                     }
 
