@@ -480,11 +480,11 @@ namespace galmeTec
 
                             if (radioButton1.IsChecked == true)
                             {
-                                tests = (List<testData3>)(hd.testdata.Where(t => t.value < hd.lowVal || t.value > hd.hiVal).ToList());
+                                tests = hd.testdata.Where(t => t.value < hd.lowVal || t.value > hd.hiVal).ToList();
                             }
                             else
                             {
-                                tests = (List<testData3>)(hd.testdata.Where(t => t.value >= hd.lowVal && t.value <= hd.hiVal).ToList());
+                                tests = hd.testdata.Where(t => t.value >= hd.lowVal && t.value <= hd.hiVal).ToList();
                             }
 
                             foreach (testData3 td in tests)
@@ -894,7 +894,7 @@ namespace galmeTec
 
                 foreach (testData3 td in td3)
                 {
-                    float t = (float)td.value;
+                    float t = td.value;
                     floatList.Add(t);
                 }
 
@@ -915,7 +915,7 @@ namespace galmeTec
 
                     ststs.stdev = Math.Sqrt(isum / (diffList.Count() - 1));
                     ststs.count = floatList.Count;
-                    ststs.fails = (int)fails;
+                    ststs.fails = fails;
                     ststs.pctFails = (double)ststs.fails / (double)ststs.count * 100.0;
                     ststs.totalPctFails = (double)ststs.fails / (double)floatList.Count * 100.0;
                 }
