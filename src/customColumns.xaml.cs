@@ -64,33 +64,33 @@ namespace galmeTec
             }
 
 
-            int v = 255; 
-            int q = 0;
-            int p = 0;
+            int red = 255; 
+            int green = 0;
+            int blue = 0;
 
-            for (q = 1; q < 256; q++)
+            for (green = 1; green < 256; green++)
             {
-                sbList.Add(System.Drawing.Color.FromArgb(v, q, p));
+                sbList.Add(System.Drawing.Color.FromArgb(red, green, blue));
             }
-            q = 255;
-            for (v = 254; v >= 0; v--)
+            green = 255;
+            for (red = 254; red >= 0; red--)
             {
-                sbList.Add(System.Drawing.Color.FromArgb(v, q, p));
+                sbList.Add(System.Drawing.Color.FromArgb(red, green, blue));
             }
-            v = 0;
-            for (p = 1; p < 256; p++)
+            red = 0;
+            for (blue = 1; blue < 256; blue++)
             {
-                sbList.Add(System.Drawing.Color.FromArgb(v, q, p));
+                sbList.Add(System.Drawing.Color.FromArgb(red, green, blue));
             }
-            p = 255;
-            for (q = 254; q >= 0; q--)
+            blue = 255;
+            for (green = 254; green >= 0; green--)
             {
-                sbList.Add(System.Drawing.Color.FromArgb(v, q, p));
+                sbList.Add(System.Drawing.Color.FromArgb(red, green, blue));
             }
-            q = 0; 
-            for (v = 1; v < 256; v++)
+            green = 0; 
+            for (red = 1; red < 256; red++)
             {
-                sbList.Add(System.Drawing.Color.FromArgb(v, q, p));
+                sbList.Add(System.Drawing.Color.FromArgb(red, green, blue));
             }
 
         }
@@ -484,7 +484,7 @@ namespace galmeTec
 
 
             textBoxDialog dlg = new textBoxDialog("Please enter stat view name");
-            string stName = dlg.ShowMe() as string;
+            string stName = dlg.ShowMe();
             if (stName != null)
             {
                 statListData stl = new statListData();
