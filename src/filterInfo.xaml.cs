@@ -29,17 +29,17 @@ namespace galmeTec
             FlowDocument flowDoc = new FlowDocument();
             flowDoc.FontFamily = new System.Windows.Media.FontFamily("Garamond");
             flowDoc.FontSize = 14;
-            foreach (logData derp in listBox1.SelectedItems)
+            foreach (logData ld in listBox1.SelectedItems)
             {
                 Paragraph header = new Paragraph();
-                header.Inlines.Add(new Run("\n" + "File Name : " + derp.logFileName + "\n"));
+                header.Inlines.Add(new Run("\n" + "File Name : " + ld.logFileName + "\n"));
                 header.Inlines.Add(new Run("----------------------------------------------------------------------------------" + "\n"));
                 header.Inlines.Add(new Run("----------------------------------------------------------------------------------" + "\n"));
 
                 Paragraph partInfoParagraph = new Paragraph();
                 partInfoParagraph.Inlines.Add(new Run("Filtered Parts" + "\n"));
                 partInfoParagraph.Inlines.Add(new Run("--------------" + "\n"));
-                foreach (partData y in derp.pdata)
+                foreach (partData y in ld.pdata)
                 {
                     if (y.filtered)
                     {
@@ -52,7 +52,7 @@ namespace galmeTec
                 testInfoParagraph.Inlines.Add(new Run("\n" + "Filtered Tests" + "\n"));
                 testInfoParagraph.Inlines.Add(new Run("----------------" + "\n"));
 
-                foreach (var x in derp.headers)
+                foreach (var x in ld.headers)
                 {
                     if (x.filtered)
                     {
@@ -64,7 +64,7 @@ namespace galmeTec
                 filteredResultsParagraph.Inlines.Add(new Run("Filtered Tests Results" + "\n"));
                 filteredResultsParagraph.Inlines.Add(new Run("----------------------" + "\n"));
 
-                foreach (var x in derp.headers)
+                foreach (var x in ld.headers)
                 {
                     foreach (var y in x.testdata)
                     {
