@@ -141,9 +141,7 @@ namespace galmeTec
 
         public List<headerData> getHeaders()
         {
-            List<headerData> _tmpheaderData  = new List<headerData>();
-            _tmpheaderData = this.headers;
-            return _tmpheaderData;
+            return this.headers;
         }
 
         public log_record_120 rec120;
