@@ -76,7 +76,6 @@ namespace galmeTec
             this.operatorName = ld.operatorName;
             this.partType = ld.partType;
             this.mir_rec = ld.mir_rec;
-            this.partType = ld.partType;
             this.rec120 = ld.rec120;
             this.rec125 = ld.rec125;
             this.rec140 = ld.rec140;
@@ -90,7 +89,6 @@ namespace galmeTec
             this.testName = ld.testName;
             this.testPlatform = ld.testPlatform;
             this.testStation = ld.testStation;
-            this.userName = ld.userName;
             this.utilName = ld.utilName;
             this.utilVersion = ld.utilVersion;
             this.vecFileDate = ld.vecFileDate;
