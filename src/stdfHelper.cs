@@ -125,7 +125,7 @@ namespace galmeTec
                     rec.prr.part_flag = u1();
                     rec.prr.num_tests = u2();
                     rec.prr.hardware_bin = u2();
-                    rec.prr.software_bin = u2(65535);
+                    rec.prr.software_bin = u2(ushort.MaxValue);
                     rec.prr.x_coord = (short)u2(0x8000);
                     rec.prr.y_coord = (short)u2(0x8000);
                     rec.prr.test_time = u4();
@@ -166,7 +166,7 @@ namespace galmeTec
             m.mode_code = u1(32);
             m.retest_code = u1(32);
             m.prot_code = u1(32);
-            m.burn_time = u2(65535);
+            m.burn_time = u2(ushort.MaxValue);
             m.cmod_code = u1(32);
             m.lot_id = cn(); m.part_type = cn(); m.node_name = cn(); m.tester_type = cn();
             m.job_name = cn(); m.job_rev = cn(); m.sublot_id = cn(); m.operator_name = cn();
