@@ -383,7 +383,7 @@ namespace galmeTec
                                     {
                                         if (chartType == 1)
                                         {
-                                            chart1.Title = (object)head.tnum + " " + head.tName;
+                                            chart1.Title = head.tnum + " " + head.tName;
                                             ly.Maximum = null;
                                             ly.Minimum = null;
                                             if (double.IsNaN(ymax)) ly.Maximum = null;
@@ -403,7 +403,7 @@ namespace galmeTec
                                             var byTest = new LineSeries();         //Create Line Series for Chart Control
                                             if (listBox1.SelectedItems.Count > 1 && testSelDataGrid.Items.Count <= 1)
                                             {
-                                                byTest.Title = (object)head.tnum + " " + head.tName;
+                                                byTest.Title = head.tnum + " " + head.tName;
                                                 if (ld.userName != null) chart1.Title = ld.userName;
                                                 else chart1.Title = ld.logFileName;
                                                 tempTitle = ld.userName;
@@ -415,14 +415,14 @@ namespace galmeTec
                                                 int temp3 = testSelDataGrid.Items.Count;
                                                 if (ld.userName != null) temp = ld.userName;
                                                 else temp = ld.logFileName;
-                                                byTest.Title = (object)temp + " " + head.tnum + " " + head.tName;
+                                                byTest.Title = temp + " " + head.tnum + " " + head.tName;
                                                 chart1.Title = chartTitle;
                                                 tempTitle = temp;
                                                 tempTitle2 = head.tnum + " " + head.tName;
                                             }
                                             else
                                             {
-                                                byTest.Title = (object)head.tnum + " " + head.tName;
+                                                byTest.Title = head.tnum + " " + head.tName;
                                                 if (ld.userName != null) chart1.Title = ld.userName;
                                                 else chart1.Title = ld.logFileName;
                                                 tempTitle = ld.userName;
@@ -510,13 +510,13 @@ namespace galmeTec
                                             byTest.TransitionDuration = System.TimeSpan.Zero;
                                             byTest.IsSelectionEnabled = true;
                                             byTest.SelectionChanged += new SelectionChangedEventHandler(lineseries_SelectionChanged);
-                                            chartTemp.Series.Add((System.Windows.Controls.DataVisualization.Charting.ISeries)byTest);
+                                            chartTemp.Series.Add(byTest);
                                             LineSeries lineTemp = byTest;
                                             lineTemp.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(LineSeries_MouseDown);
                                         }
                                         else if (chartType == 3)
                                         {
-                                            chart1.Title = (object)head.tnum + " " + head.tName;
+                                            chart1.Title = head.tnum + " " + head.tName;
                                             ly.Maximum = null;
                                             ly.Minimum = null;
                                             if (double.IsNaN(ymax)) ly.Maximum = null;
@@ -536,8 +536,8 @@ namespace galmeTec
                                             var byTestSP = new ScatterSeries();
                                             if (listBox1.SelectedItems.Count > 1 && testSelDataGrid.Items.Count <= 1)
                                             {
-                                                if (ld.userName != null) byTestSP.Title = (object)ld.userName;
-                                                else byTestSP.Title = (object)ld.logFileName;
+                                                if (ld.userName != null) byTestSP.Title = ld.userName;
+                                                else byTestSP.Title = ld.logFileName;
                                                 tempTitle = byTestSP.Title.ToString();
                                                 tempTitle2 = head.tName;
                                                 chart1.Title = head.tnum + " " + head.tName;
@@ -548,14 +548,14 @@ namespace galmeTec
                                                 int temp3 = testSelDataGrid.Items.Count;
                                                 if (ld.userName != null) temp = ld.userName; 
                                                 else temp = ld.logFileName;
-                                                byTestSP.Title = (object)temp + " " + head.tnum + " " + head.tName;
+                                                byTestSP.Title = temp + " " + head.tnum + " " + head.tName;
                                                 chart1.Title = chartTitle;
                                                 tempTitle = byTestSP.Title.ToString();
                                                 tempTitle2 = "";
                                             }
                                             else
                                             {
-                                                byTestSP.Title = (object)head.tnum + " " + head.tName;
+                                                byTestSP.Title = head.tnum + " " + head.tName;
                                                 if (ld.userName != null) chart1.Title = ld.userName;
                                                 else chart1.Title = ld.logFileName;
                                                 tempTitle = byTestSP.Title.ToString();
@@ -624,7 +624,7 @@ namespace galmeTec
                                             else lx.ShowGridLines = false;
                                             if (showYAxisGridlines) ly.ShowGridLines = true;
                                             else ly.ShowGridLines = false;
-                                            chartTemp.Series.Add((System.Windows.Controls.DataVisualization.Charting.ISeries)byTestSP);
+                                            chartTemp.Series.Add(byTestSP);
                                             tempTitle = byTestSP.Title.ToString();
                                         }
 
@@ -640,7 +640,7 @@ namespace galmeTec
                                             if (double.IsNaN(xmax)) lx.Maximum = null;
                                             else if (zoomToLimits)
                                             {
-                                                if (xmax < 3.4028234663852886E+38) lx.Maximum = xmax + Math.Abs(xmax - xmin) * 0.08;
+                                                if (xmax < float.MaxValue) lx.Maximum = xmax + Math.Abs(xmax - xmin) * 0.08;
                                                 else lx.Maximum = null;
                                             }
                                             else lx.Maximum = xmax;
@@ -678,7 +678,7 @@ namespace galmeTec
                                             }
                                             else
                                             {
-                                                tempMaxVal = (double)xmax;
+                                                tempMaxVal = xmax;
                                             }
                                             if (double.IsNaN(xmin))
                                             {
@@ -691,7 +691,7 @@ namespace galmeTec
                                             }
                                             else
                                             {
-                                                tempMinVal = (double)xmin;
+                                                tempMinVal = xmin;
                                             }
                                             double range = tempMaxVal - tempMinVal;
                                             if (range == 0)
@@ -707,7 +707,7 @@ namespace galmeTec
                                             }
                                             double binRange = range / (numBins);
                                             if (binRange == 0) binRange = 1;
-                                            for (double ystats = (double)0.0; ystats < numBins; ystats = ystats + 1)
+                                            for (double ystats = 0.0; ystats < numBins; ystats = ystats + 1)
                                             {
                                                 binCounts.Add(tempMinVal + (binRange * (ystats + 0.5)));
                                                 binCountsNum.Add(0);
@@ -733,7 +733,7 @@ namespace galmeTec
                                             var byTest = new ColumnSeries();
                                             if (listBox1.SelectedItems.Count > 1 && testSelDataGrid.Items.Count <= 1)
                                             {
-                                                byTest.Title = (object)head.tnum + " " + head.tName;
+                                                byTest.Title = head.tnum + " " + head.tName;
                                                 if (ld.userName != null) chart1.Title = ld.userName;
                                                 else chart1.Title = ld.logFileName;
                                                 tempTitle = ld.userName;
@@ -745,14 +745,14 @@ namespace galmeTec
                                                 string temp;
                                                 if (ld.userName != null) temp = ld.userName;
                                                 else temp = ld.logFileName;
-                                                byTest.Title = (object)temp + " " + head.tnum + " " + head.tName;
+                                                byTest.Title = temp + " " + head.tnum + " " + head.tName;
                                                 chart1.Title = chartTitle;
                                                 tempTitle = temp;
                                                 tempTitle2 = head.tnum + " " + head.tName;
                                             }
                                             else
                                             {
-                                                byTest.Title = (object)head.tnum + " " + head.tName;
+                                                byTest.Title = head.tnum + " " + head.tName;
                                                 if (ld.userName != null) chart1.Title = ld.userName;
                                                 else chart1.Title = ld.logFileName;
                                                 tempTitle = ld.userName;
@@ -812,7 +812,7 @@ namespace galmeTec
                                             else lx.ShowGridLines = false;
                                             if (showYAxisGridlines) ly.ShowGridLines = true;
                                             else ly.ShowGridLines = false;
-                                            chartTemp.Series.Add((System.Windows.Controls.DataVisualization.Charting.ISeries)byTest);
+                                            chartTemp.Series.Add(byTest);
                                             int tSize, minSize;
                                             tSize = 18;
                                             minSize = 6;
@@ -844,14 +844,14 @@ namespace galmeTec
 
                                             temp1_1.TextDecorations = System.Windows.TextDecorations.Underline;
                                             temp1_1.FontStyle = FontStyles.Normal;
-                                            if ((object)ld.seriesColor == null || testSelDataGrid.Items.Count > 1) temp1_1.Foreground = sBrush[drawings];
+                                            if (ld.seriesColor == null || testSelDataGrid.Items.Count > 1) temp1_1.Foreground = sBrush[drawings];
                                             else temp1_1.Foreground = ld.seriesColor;
                                             temp1.Inlines.Add(temp1_1);
                                             if (tempTitle2.Count() > 0)
                                             {
                                                 Run temp1_2 = new Run(tempTitle2 + "\n");
                                                 temp1_2.FontStyle = FontStyles.Normal;
-                                                if ((object)ld.seriesColor == null || testSelDataGrid.Items.Count > 1) temp1_2.Foreground = sBrush[drawings];
+                                                if (ld.seriesColor == null || testSelDataGrid.Items.Count > 1) temp1_2.Foreground = sBrush[drawings];
                                                 else temp1_2.Foreground = ld.seriesColor;
                                                 temp1.Inlines.Add(temp1_2);
                                             }
@@ -904,14 +904,14 @@ namespace galmeTec
                                             Run temp1_1 = new Run(tempTitle + "\n");
                                             temp1_1.TextDecorations = System.Windows.TextDecorations.Underline;
                                             temp1_1.FontStyle = FontStyles.Normal;
-                                            if ((object)ld.seriesColor == null || testSelDataGrid.Items.Count > 1) temp1_1.Foreground = sBrush[drawings];
+                                            if (ld.seriesColor == null || testSelDataGrid.Items.Count > 1) temp1_1.Foreground = sBrush[drawings];
                                             else temp1_1.Foreground = ld.seriesColor;
                                             temp1.Inlines.Add(temp1_1);
                                             if (tempTitle2.Count() > 0)
                                             {
                                                 Run temp1_2 = new Run(tempTitle2 + "\n");
                                                 temp1_2.FontStyle = FontStyles.Normal;
-                                                if ((object)ld.seriesColor == null || testSelDataGrid.Items.Count > 1) temp1_2.Foreground = sBrush[drawings];
+                                                if (ld.seriesColor == null || testSelDataGrid.Items.Count > 1) temp1_2.Foreground = sBrush[drawings];
                                                 else temp1_2.Foreground = ld.seriesColor;
                                                 temp1.Inlines.Add(temp1_2);
                                             }
@@ -1038,7 +1038,7 @@ namespace galmeTec
                             string axisTempTitle2 =  "";
                             headerData head = new headerData();
                             head = (headerData)testSelDataGrid.Items[0];
-                            chart1.Title = (object)head.tnum + " " + head.tName;
+                            chart1.Title = head.tnum + " " + head.tName;
                             ly.Maximum = null;
                             ly.Minimum = null;
                             if (double.IsNaN(ymax)) ly.Maximum = null;
@@ -1137,7 +1137,7 @@ namespace galmeTec
                             else lx.ShowGridLines = false;
                             if (showYAxisGridlines) ly.ShowGridLines = true;
                             else ly.ShowGridLines = false;
-                            chartTemp.Series.Add((System.Windows.Controls.DataVisualization.Charting.ISeries)byTestXY);
+                            chartTemp.Series.Add(byTestXY);
                             tempTitle = byTestXY.Title.ToString();
                             if (tempStats2.Count == 2)
                             {
@@ -1187,7 +1187,7 @@ namespace galmeTec
                                         if (testSelDataGrid.Items.Count > 1)
                                         {
                                             var pairs = ((headerData)testSelDataGrid.Items[0]).testdata.Where(values => (!ld.pdata[(int)values.index].filtered)).Join(((headerData)testSelDataGrid.Items[testSelDataGrid.Items.Count - 1]).testdata, values => values.index, values => values.index, (xv, yv) => new { xv, yv }).ToList();
-                                            deviceNum = pairs.Select(values => (int)values.xv.deviceNumber).ToList();
+                                            deviceNum = pairs.Select(values => values.xv.deviceNumber).ToList();
                                             val1 = pairs.Select(values => values.xv.value).ToList();
                                             val2 = pairs.Select(values => values.yv.value).ToList();
 
@@ -1210,7 +1210,7 @@ namespace galmeTec
                                         logData ld2 = (logData)listBox1.SelectedItems[listBox1.SelectedItems.Count - 1];
                                         int lastIndex = ((headerData)testSelDataGrid.Items[testSelDataGrid.Items.Count - 1]).index;
                                         var pairs = ld1.headers[lastIndex].testdata.Where(values => (!ld1.pdata[(int)values.index].filtered)).Join(ld2.headers[lastIndex].testdata.Where(values => (!ld2.pdata[(int)values.index].filtered)), values => ld1.pdata[(int)values.index].deviceNum, values => ld2.pdata[(int)values.index].deviceNum, (xv, yv) => new { xv, yv }).ToList();
-                                        deviceNum = pairs.Select(values => (int)values.xv.deviceNumber).ToList();
+                                        deviceNum = pairs.Select(values => values.xv.deviceNumber).ToList();
                                         val1 = pairs.Select(values => values.xv.value).ToList();
                                         val2 = pairs.Select(values => values.yv.value).ToList();
 
@@ -1292,7 +1292,7 @@ namespace galmeTec
                                 headerData head = new headerData();
                                 head = (headerData)testSelDataGrid.Items[0];
                                 var byTestXY = new LineSeries();
-                                chart1.Title = (object)head.tnum + " " + head.tName;
+                                chart1.Title = head.tnum + " " + head.tName;
                                 ly.Maximum = null;
                                 ly.Minimum = null;
                                 if (double.IsNaN(ymax)) ly.Maximum = null;
@@ -1380,7 +1380,7 @@ namespace galmeTec
                                 lx.AxisLabelStyle = axisXStyle;
                                 ly.Interval = null;
                                 byTestXY.IndependentAxis = lx;
-                                chartTemp.Series.Add((System.Windows.Controls.DataVisualization.Charting.ISeries)byTestXY);
+                                chartTemp.Series.Add(byTestXY);
                                 tempTitle = byTestXY.Title.ToString();
                                 if (tempStats2.Count == 2)
                                 {
