@@ -27,7 +27,7 @@ namespace galmeTec
     /// <summary>
     /// Interaction logic for statWindow.xaml
     /// </summary>
-    public partial class statWindow : Window, IComponentConnector, IStyleConnector
+    public partial class statWindow : Window
     {
         private void updateChartSel(System.Windows.Controls.DataVisualization.Charting.Chart chartTemp, bool clear, double xmin, double xmax, double ymin, double ymax)
         {
