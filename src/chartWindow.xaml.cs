@@ -127,16 +127,16 @@ namespace galmeTec
               }
             }
 
-             System.Windows.Controls.Canvas c = (System.Windows.Controls.Canvas)chart1.Template.FindName("ChartSelectCanvas", chart1);
-             System.Windows.Controls.Grid g = (System.Windows.Controls.Grid)chart1.Template.FindName("ChartSelectGridContainer", chart1);
+             Canvas c = (Canvas)chart1.Template.FindName("ChartSelectCanvas", chart1);
+             Grid g = (Grid)chart1.Template.FindName("ChartSelectGridContainer", chart1);
              headerData data = (headerData)testSelDataGrid.Items[0];
 
             if (data != null) {
               c.Visibility = System.Windows.Visibility.Visible;
               double h = g.ActualHeight;
               double w = g.ActualWidth;
-              double top = System.Windows.Controls.Canvas.GetTop(c);
-              double bottom = System.Windows.Controls.Canvas.GetBottom(c);
+              double top = Canvas.GetTop(c);
+              double bottom = Canvas.GetBottom(c);
               c.Children.Clear();
                 
                     llim = data.ftLow;
@@ -166,8 +166,8 @@ namespace galmeTec
                     Line l = new Line();
                     l.Stroke = crimson;
                     l.StrokeThickness = 2;
-                                l.Y1 = (double)uvMax.Value - (double)uv.Value;
-                                l.Y2 = (double)uvMax.Value - (double)uv.Value;
+                                l.Y1 = uvMax.Value - uv.Value;
+                                l.Y2 = uvMax.Value - uv.Value;
                                 l.X1 = w;
                                 l.X2 = 0;
                     c.Children.Add(l);
@@ -192,8 +192,8 @@ namespace galmeTec
                     Line l = new Line();
                     l.Stroke = crimson;
                     l.StrokeThickness = 2;
-                                l.Y1 = (double)uvMax.Value - (double)uvh.Value;
-                                l.Y2 = (double)uvMax.Value - (double)uvh.Value;
+                                l.Y1 = uvMax.Value - uvh.Value;
+                                l.Y2 = uvMax.Value - uvh.Value;
                                 l.X1 = w;
                                 l.X2 = 0;
                     c.Children.Add(l);
@@ -209,16 +209,16 @@ namespace galmeTec
             {
                 ColumnSeries cs = (ColumnSeries)chart1.Series[0];
 
-                System.Windows.Controls.Canvas c = (System.Windows.Controls.Canvas)chart1.Template.FindName("ChartSelectCanvas", chart1);
-                System.Windows.Controls.Grid g = (System.Windows.Controls.Grid)chart1.Template.FindName("ChartSelectGridContainer", chart1);
+                Canvas c = (Canvas)chart1.Template.FindName("ChartSelectCanvas", chart1);
+                Grid g = (Grid)chart1.Template.FindName("ChartSelectGridContainer", chart1);
                 headerData data = (headerData)testSelDataGrid.Items[0];
                 
                 if (data != null)
                 {
                     c.Visibility = System.Windows.Visibility.Visible;
                     double h = g.ActualHeight;
-                    double top = System.Windows.Controls.Canvas.GetTop(c);
-                    double bottom = System.Windows.Controls.Canvas.GetBottom(c);
+                    double top = Canvas.GetTop(c);
+                    double bottom = Canvas.GetBottom(c);
                     c.Children.Clear();
 
                   llim = data.ftLow;
@@ -269,7 +269,7 @@ namespace galmeTec
         private bool mouseMoved = false;
     private void CrosshairContainer_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
     {
-      System.Windows.Controls.Canvas c2 = (System.Windows.Controls.Canvas)chart1.Template.FindName("ChartSelectCanvas", chart1);
+      Canvas c2 = (Canvas)chart1.Template.FindName("ChartSelectCanvas", chart1);
       if (chartType == 1)
       {
         if (chart1.Series.Count > 0)
@@ -339,7 +339,7 @@ namespace galmeTec
     private void CrosshairContainer_MouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
     {
             if (mouseMoved) { 
-            System.Windows.Controls.Canvas c = (System.Windows.Controls.Canvas)chart1.Template.FindName("ChartSelectCanvas", chart1);
+            Canvas c = (Canvas)chart1.Template.FindName("ChartSelectCanvas", chart1);
             if (chartType == 1)
       {
         if (chart1.Series.Count > 0)
