@@ -575,9 +575,7 @@ namespace galmeTec
                                             lineseries.SelectionChanged += new SelectionChangedEventHandler(lineseries_SelectionChanged);
                                             chartTemp.Series.Add(lineseries);
 
-                                            LineSeries lineseriesmouse = lineseries;
-
-                                            lineseriesmouse.MouseLeftButtonDown += new MouseButtonEventHandler(LineSeries_MouseDown);
+                                            lineseries.MouseLeftButtonDown += new MouseButtonEventHandler(LineSeries_MouseDown);
                                         }
                                         else if (chartType == 3)
                                         {
@@ -1482,7 +1480,7 @@ namespace galmeTec
                                             {
                                                 try
                                                 {
-                                                    float diff = (float)(yData[iDiff] - num);
+                                                    float diff = yData[iDiff] - num;
                                                     yDataDiff.Add(diff);
                                                 }
                                                 catch
@@ -1510,7 +1508,7 @@ namespace galmeTec
                                         {
                                             try
                                             {
-                                                float diff = (float)(yData[iDiff] - num);
+                                                float diff = yData[iDiff] - num;
                                                 yDataDiff.Add(diff);
                                             }
                                             catch

@@ -511,8 +511,7 @@ namespace galmeTec
                                             byTest.IsSelectionEnabled = true;
                                             byTest.SelectionChanged += new SelectionChangedEventHandler(lineseries_SelectionChanged);
                                             chartTemp.Series.Add(byTest);
-                                            LineSeries lineTemp = byTest;
-                                            lineTemp.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(LineSeries_MouseDown);
+                                            byTest.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(LineSeries_MouseDown);
                                         }
                                         else if (chartType == 3)
                                         {
