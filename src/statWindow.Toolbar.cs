@@ -51,15 +51,15 @@ namespace galmeTec
             {
                 chartType = 2;
                 
-                double ulim = (double)ly.ActualMinimum;
-                double llim = (double)ly.ActualMaximum;
+                double llim = (double)ly.ActualMinimum;
+                double ulim = (double)ly.ActualMaximum;
                 ly.Minimum = null;
                 ly.Maximum = null ;
                
                 TB_chartHisto.IsChecked = true;
                 TB_charTLine.IsChecked = false;
                 TB_chartScatter.IsChecked = false;
-                updateChartSel(chart1, true, ulim, llim, double.NaN, double.NaN );
+                updateChartSel(chart1, true, llim, ulim, double.NaN, double.NaN );
             }
             else
             {
@@ -74,15 +74,15 @@ namespace galmeTec
         {
             if (chartType == 2 ) /* convert from histo */
             {
-                double ulim =  (double)lx.ActualMinimum;
-                double llim =  (double)lx.ActualMaximum;
+                double llim =  (double)lx.ActualMinimum;
+                double ulim =  (double)lx.ActualMaximum;
                 lx.Minimum = null;
                 lx.Maximum = null;
                 chartType = 1;
                 TB_chartHisto.IsChecked = false;
                 TB_charTLine.IsChecked = true;
                 TB_chartScatter.IsChecked = false;
-                updateChartSel(chart1, true, double.NaN, double.NaN, ulim, llim);
+                updateChartSel(chart1, true, double.NaN, double.NaN, llim, ulim);
  
             }
             else
@@ -100,13 +100,13 @@ namespace galmeTec
 
             if (chartType == 2)
             {
-                double ulim = (double)lx.ActualMinimum;
-                double llim = (double)lx.ActualMaximum;
+                double llim = (double)lx.ActualMinimum;
+                double ulim = (double)lx.ActualMaximum;
                 lx.Minimum = null;
                 lx.Maximum = null;
 
                 chartType = 3;
-                updateChartSel(chart1, true, double.NaN, double.NaN, ulim, llim);
+                updateChartSel(chart1, true, double.NaN, double.NaN, llim, ulim);
  
             }
             else
@@ -141,15 +141,15 @@ namespace galmeTec
 
             if (chartType == 2)
             {
-                double ulim = (double)lx.ActualMinimum;
-                double llim = (double)lx.ActualMaximum;
+                double llim = (double)lx.ActualMinimum;
+                double ulim = (double)lx.ActualMaximum;
                 lx.Minimum = null;
                 lx.Maximum = null;
                 chartType = 4;
                 TB_chartHisto.IsChecked = false;
                 TB_charTLine.IsChecked = false;
                 TB_chartScatter.IsChecked = false;
-                updateChartSel(chart1, true, double.NaN, double.NaN, ulim, llim);
+                updateChartSel(chart1, true, double.NaN, double.NaN, llim, ulim);
             }
             else
             {
@@ -163,8 +163,8 @@ namespace galmeTec
         {
             if (chartType == 2)
             {
-                double ulim = (double)lx.ActualMinimum;
-                double llim = (double)lx.ActualMaximum;
+                double llim = (double)lx.ActualMinimum;
+                double ulim = (double)lx.ActualMaximum;
                 try
                 {
                     lx.Minimum = null;
@@ -434,10 +434,10 @@ namespace galmeTec
             double ulim, llim, ulimx, llimx;
             if(chartType == 2)
             {
-                ulimx = (double)lx.ActualMinimum + ((double)lx.ActualMaximum - (double)lx.ActualMinimum) * 0.3;
-                llimx = (double)lx.ActualMaximum - ((double)lx.ActualMaximum - (double)lx.ActualMinimum) * 0.3;
+                llimx = (double)lx.ActualMinimum + ((double)lx.ActualMaximum - (double)lx.ActualMinimum) * 0.3;
+                ulimx = (double)lx.ActualMaximum - ((double)lx.ActualMaximum - (double)lx.ActualMinimum) * 0.3;
 
-                updateChartSel(chart1, true, ulimx,llimx);
+                updateChartSel(chart1, true, llimx,ulimx);
             }
             else
             {            
@@ -445,10 +445,10 @@ namespace galmeTec
                 lx.Minimum = null;
                 lx.Maximum = null;
 
-                ulim = (double)ly.ActualMinimum + ((double)ly.ActualMaximum - (double)ly.ActualMinimum) * 0.3;
-                llim = (double)ly.ActualMaximum - ((double)ly.ActualMaximum - (double)ly.ActualMinimum) * 0.3;
+                llim = (double)ly.ActualMinimum + ((double)ly.ActualMaximum - (double)ly.ActualMinimum) * 0.3;
+                ulim = (double)ly.ActualMaximum - ((double)ly.ActualMaximum - (double)ly.ActualMinimum) * 0.3;
                
-                updateChartSel(chart1, true, double.NaN, double.NaN, ulim, llim);
+                updateChartSel(chart1, true, double.NaN, double.NaN, llim, ulim);
             }
 
         }
@@ -458,25 +458,25 @@ namespace galmeTec
 
             if (chartType == 2)
             {
-                ulimx = (double)lx.ActualMinimum - ((double)lx.ActualMaximum - (double)lx.ActualMinimum) * 0.5;
-                llimx = (double)lx.ActualMaximum + ((double)lx.ActualMaximum - (double)lx.ActualMinimum) * 0.5;
-                updateChartSel(chart1, true, ulimx, llimx);
+                llimx = (double)lx.ActualMinimum - ((double)lx.ActualMaximum - (double)lx.ActualMinimum) * 0.5;
+                ulimx = (double)lx.ActualMaximum + ((double)lx.ActualMaximum - (double)lx.ActualMinimum) * 0.5;
+                updateChartSel(chart1, true, llimx, ulimx);
             }
             else
             {
-                ulimx = (double)lx.ActualMinimum - ((double)lx.ActualMaximum - (double)lx.ActualMinimum) * 0.5;
-                llimx = (double)lx.ActualMaximum + ((double)lx.ActualMaximum - (double)lx.ActualMinimum) * 0.5;
+                llimx = (double)lx.ActualMinimum - ((double)lx.ActualMaximum - (double)lx.ActualMinimum) * 0.5;
+                ulimx = (double)lx.ActualMaximum + ((double)lx.ActualMaximum - (double)lx.ActualMinimum) * 0.5;
 
                 lx.Minimum = null;
                 lx.Maximum = null;
 
-                if (ulimx > lx.ActualMinimum) { lx.Minimum = ulimx; }
-                if (llimx < lx.ActualMaximum) {lx.Maximum = llimx;}
+                if (llimx > lx.ActualMinimum) { lx.Minimum = llimx; }
+                if (ulimx < lx.ActualMaximum) {lx.Maximum = ulimx;}
                 
-                ulim = (double)ly.ActualMinimum - ((double)ly.ActualMaximum - (double)ly.ActualMinimum) * 0.5;
-                llim = (double)ly.ActualMaximum + ((double)ly.ActualMaximum - (double)ly.ActualMinimum) * 0.5;
+                llim = (double)ly.ActualMinimum - ((double)ly.ActualMaximum - (double)ly.ActualMinimum) * 0.5;
+                ulim = (double)ly.ActualMaximum + ((double)ly.ActualMaximum - (double)ly.ActualMinimum) * 0.5;
 
-                updateChartSel(chart1, true, double.NaN, double.NaN, ulim, llim);
+                updateChartSel(chart1, true, double.NaN, double.NaN, llim, ulim);
             }
         }
 
