@@ -67,7 +67,7 @@ namespace galmeTec
                     {
                         updateChartSel(chart1, true);
                     }
-                    else if ((chartType == 1) || (chartType == 3)) // histo and line - set y axis to test limits, x axis to data range
+                    else if ((chartType == 1) || (chartType == 3)) // line and scatter - set y axis to test limits, x axis to data range
                     {
                         
                         if (testSelDataGrid.Items.Count < 2)   
@@ -109,7 +109,7 @@ namespace galmeTec
                         }
                         updateChartSel(chart1, true, double.NaN, double.NaN, hdata.ftLow, hdata.ftHi);
                     }
-                    else if (chartType == 2) // scatter - set x axis to test limits, y axis to data range
+                    else if (chartType == 2) // histogram - set x axis to test limits, y axis to data range
                     {
                         if (testSelDataGrid.Items.Count < 2)
                         {

@@ -22,7 +22,7 @@ using WinForms = System.Windows.Forms;
 namespace galmeTec
 {
     /// <summary>
-    /// Interaction logic for statwin.xaml
+    /// Interaction logic for statWindow.xaml
     /// </summary>
     public partial class statWindow : System.Windows.Window
     {

@@ -63,7 +63,7 @@ namespace galmeTec
         // chart data for X vs Y as XvsYPairs
         public List<chartDataXY> chDataXY = new List<chartDataXY>();
 
-        // 1= histogram, 2= Time Line, 3= Scatter, 4= XvsY
+        // 1= Time Line, 2= histogram, 3= Scatter, 4= XvsY, 5= Delta
         private int chartType = 2;
 
         // chart data for histogram, timeline, scatter
