@@ -258,7 +258,7 @@ namespace galmeTec
                                         tempStats.range = tempStats.max - tempStats.min;
                                         tempStats.count = newValues.Count();
 
-                                        //DirectIntegrate stdDev
+                                        //Calculate stdDev
                                         List<double> statValues = new List<double>();
                                         sum = 0;
                                         foreach (testData3 tp in newValue)
@@ -1002,7 +1002,7 @@ namespace galmeTec
                                 se1.range = se1.max - se1.min;
                                 se1.count = xAxisValues.Count();
 
-                                //DirectIntegrate stdDev
+                                //Calculate stdDev
                                 List<double> statValues = new List<double>();
                                 foreach (float tp in xAxisValues)
                                 {
@@ -1021,7 +1021,7 @@ namespace galmeTec
                                 se2.range = se2.max - se2.min;
                                 se2.count = yAxisValues.Count();
 
-                                //DirectIntegrate stdDev
+                                //Calculate stdDev
                                 sum = 0;
                                 foreach (float tp in yAxisValues)
                                 {
@@ -1254,7 +1254,7 @@ namespace galmeTec
                                     se1.range = se1.max - se1.min;
                                     se1.count = val1.Count();
 
-                                    //DirectIntegrate stdDev
+                                    //Calculate stdDev
                                     List<double> statValues = new List<double>();
                                     foreach (float tp in val1)
                                     {
@@ -1274,7 +1274,7 @@ namespace galmeTec
                                         se2.range = se2.max - se2.min;
                                         se2.count = val3.Count();
 
-                                        //DirectIntegrate stdDev
+                                        //Calculate stdDev
                                         sum = 0;
                                         foreach (float tp in val3)
                                         {
