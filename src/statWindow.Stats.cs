@@ -88,7 +88,7 @@ namespace galmeTec
             panChart_BT.IsChecked = false;
             button15.IsChecked = false; //zoom flyout
             chartCtrlDown = false;
-            Grid plotArea = ((Control)this.chart1).Template.FindName("PlotArea", this.chart1) as Grid;
+            Grid plotArea = this.chart1.Template.FindName("PlotArea", this.chart1) as Grid;
             Panel.SetZIndex(plotArea, -5);
 
         }
@@ -100,7 +100,7 @@ namespace galmeTec
         {
             gt.Clear();
 
-            Canvas c = ((Control)this.chart1).Template.FindName("ChartSelectCanvas", this.chart1) as Canvas;
+            Canvas c = this.chart1.Template.FindName("ChartSelectCanvas", this.chart1) as Canvas;
             if (c == null)
                 return;
             c.Children.Clear();
